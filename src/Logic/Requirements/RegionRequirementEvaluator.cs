@@ -1,0 +1,18 @@
+namespace Logic.Requirements
+{
+    public class RegionRequirementEvaluator : IRequirementEvaluator
+    {
+        private readonly com.torvinex.pangolin.config.RegionRequirement _requirement;
+
+        public RegionRequirementEvaluator(com.torvinex.pangolin.config.RegionRequirement requirement)
+        {
+            _requirement = requirement;
+        }
+
+        public bool IsValid(PlayerProfile profile, com.torvinex.pangolin.config.ShopItemTemplate shopItem)
+        {
+            // Region enums are compared as integers, so both must use matching values.
+            return (int)PreciseLocale.GetRegion() == (int)this._requirement.Region;
+        }
+    }
+}

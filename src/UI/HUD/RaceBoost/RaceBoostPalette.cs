@@ -1,0 +1,111 @@
+using System.Linq;
+using Services;
+using UnityEngine;
+using com.torvinex.sharedlang;
+using System.Collections.Generic;
+using com.torvinex.pangolin.config;
+
+namespace UI.HUD.RaceBoost
+{
+    /// <summary>
+    /// Builds one RaceBoostDisplay per enabled template, sorted by order, with staggered entrance
+    /// delays.
+    /// </summary>
+    public class RaceBoostPalette : MonoBehaviour, IGameSessionObserver
+    {
+        [SerializeField] 
+        private RaceBoostDisplay boostPrefab;
+
+        [SerializeField]
+        private RectTransform boostsContainer;
+
+        [SerializeField] 
+        private float initialDelay = 0.5f;
+        [SerializeField]
+        private float delayInterval = 0.12f;
+
+        private PlayerProfile player;
+
+        private RaceBoostTemplate[] raceBoostTemplates;
+
+        private System.Func<bool> areNotificationsSuppressed;
+
+        private GameSessionModel gameSession;
+        
+        private void Awake()
+        {
+            // With no container assigned, the cards are parented to this object's own transform.
+            if (!boostsContainer)
+            {
+                boostsContainer = (RectTransform)transform;
+            }
+        }
+
+        private void Start()
+        {
+            Setup(App.Instance.Profile,
+                GameConfigHandler.Instance.Data.RaceBoostTemplates.Where(r => r.enabled).OrderBy(r => r.order)
+                    .ToArray());
+        }
+
+        /// <summary>
+        /// Registers a single delegate instance, kept in a field, so the Contains check and the
+        /// Remove in OnDestroy match the delegate that was added. A new lambda each time would
+        /// never compare equal.
+        /// </summary>
+        void IGameSessionObserver.SetGameSession(GameSessionModel gameSession)
+        {
+            this.gameSession = gameSession;
+            areNotificationsSuppressed ??= AreNotificationsSuppressed;
+            
+            if (!App.Instance.RewardHandler.NotificationSuppressants.Contains(areNotificationsSuppressed))
+            {
+                App.Instance.RewardHandler.NotificationSuppressants.Add(areNotificationsSuppressed);
+            }
+        }
+
+        private void OnDestroy()
+        {
+            if (areNotificationsSuppressed != null)
+            {
+                App.Instance.RewardHandler.NotificationSuppressants.Remove(areNotificationsSuppressed);
+            }
+        }
+
+        /// <summary>
+        /// Reward notifications are held back until the session has moved past the LogParticipants
+        /// state.
+        /// </summary>
+        private bool AreNotificationsSuppressed()
+        {
+            return gameSession != null && gameSession.State <= GameSessionModel.GameSessionState.LogParticipants;
+        }
+
+        public void Setup(PlayerProfile player, RaceBoostTemplate[] raceBoostTemplates)
+        {
+            this.player = player;
+            this.raceBoostTemplates = raceBoostTemplates;
+
+            Refresh();
+        }
+
+        private void Refresh()
+        {
+            // Any existing cards are destroyed first, so repeated calls never stack duplicates.
+            GameObjectUtils.DestroyChildren(boostsContainer);
+
+            var d = 0f;
+            
+            foreach (var template in raceBoostTemplates)
+            {
+                var item = Instantiate(boostPrefab, boostsContainer);
+                item.Setup(player, template, d);
+                // The first card gets 0s and the rest follow at steps of delayInterval, for
+                // example 0, 0.12, 0.24 with the default value. initialDelay is not used here.
+                d += delayInterval;
+
+                PangolinAnalytics.TrackAppView("boost_upsell_"+template.id);
+            }
+        }
+    }
+}
