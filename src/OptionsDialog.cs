@@ -242,7 +242,7 @@ public class OptionsDialog : BaseDialog
         else
         {
             RecoveryCodeOutput.color = Color.white;
-            RecoveryCodeOutput.text = Lang.Tran("help-recoverycodeserror", "Recovery success.");
+            RecoveryCodeOutput.text = Lang.Tran("help-recoverycodessuccess", "Recovery success.");
         }
     }
 

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using com.torvinex.pangolin.events;
 using com.torvinex.pangolin.config;
 using UnityEngine.Events;
+using Logger = com.torvinex.logger.LogMessage;
 
 namespace UI.HUD.RaceBoost
 {

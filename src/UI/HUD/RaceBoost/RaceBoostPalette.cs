@@ -78,7 +78,7 @@ namespace UI.HUD.RaceBoost
         /// </summary>
         private bool AreNotificationsSuppressed()
         {
-            return gameSession != null && gameSession.State <= GameSessionModel.GameSessionState.LogParticipants;
+            return gameSession != null && gameSession.State <= GameSessionModel.GameState.LogParticipants;
         }
 
         public void Setup(PlayerProfile player, RaceBoostTemplate[] raceBoostTemplates)
@@ -94,14 +94,14 @@ namespace UI.HUD.RaceBoost
             // Any existing cards are destroyed first, so repeated calls never stack duplicates.
             GameObjectUtils.DestroyChildren(boostsContainer);
 
-            var d = 0f;
+            var d = initialDelay;
             
             foreach (var template in raceBoostTemplates)
             {
                 var item = Instantiate(boostPrefab, boostsContainer);
                 item.Setup(player, template, d);
-                // The first card gets 0s and the rest follow at steps of delayInterval, for
-                // example 0, 0.12, 0.24 with the default value. initialDelay is not used here.
+                // The first card gets initialDelay and the rest follow at steps of delayInterval, for
+                // example 0.5, 0.62, 0.74 with the default values.
                 d += delayInterval;
 
                 PangolinAnalytics.TrackAppView("boost_upsell_"+template.id);

@@ -1,0 +1,7 @@
+namespace Logic.Requirements
+{
+    public interface IRequirementEvaluator
+    {
+        bool IsValid(PlayerProfile profile, com.torvinex.pangolin.config.ShopItemTemplate shopItem);
+    }
+}

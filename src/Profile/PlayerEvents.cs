@@ -1,0 +1,39 @@
+using System;
+using com.torvinex.pangolin.config;
+using Newtonsoft.Json;
+
+public class PlayerEvents : PlayerProfilePart
+{
+    public class EventState
+    {
+        public string ActiveEvent;
+        public PlayerMissions.MissionEntry Mission;
+    }
+
+    // Saved while the event runs, with its mission's progress.
+    public EventState ActiveEvent;
+
+    [JsonIgnore] public PlayerMissions.MissionEntry ActiveMission => ActiveEvent?.Mission;
+
+    // The first config event whose window (server time, ends exclusive) holds now is the active one.
+    public void CheckEvents()
+    {
+        long now = PlayerProfile.NowMs;
+        EventTemplate current = Array.Find(PlayerProfile.Config.EventDatabase, e => now > e.StartDateMsecs && now < e.EndDateMsecs);
+        if (current?.id != ActiveEvent?.ActiveEvent)
+        {
+            ActiveEvent = current == null ? null : new EventState
+            {
+                ActiveEvent = current.id,
+                Mission = current.Mission == null ? null : PlayerMissions.MissionEntry.Of(current.Mission)
+            };
+            Profile.Dirty = true;
+        }
+    }
+
+    public string GetEventPrefabPath(EventPrefabOverrideType type)
+    {
+        EventTemplate current = ActiveEvent == null ? null : PlayerProfile.Config.GetEventDatabaseById(ActiveEvent.ActiveEvent);
+        return current == null ? null : type == EventPrefabOverrideType.Player ? current.PlayerPrefab : type == EventPrefabOverrideType.Npc ? current.NpcPrefab : null;
+    }
+}

@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.Linq;
+using com.torvinex.pangolin.config;
+using Logic.Requirements;
+using Newtonsoft.Json;
+
+public class PlayerShop : PlayerProfilePart
+{
+    // The shop items the player may see now, checked about once a second; replaced only when the set changes.
+    [JsonIgnore] public List<ShopItemTemplate> Available = new List<ShopItemTemplate>();
+    long nextCheckMs;
+
+    public void CheckShopUpdate()
+    {
+        long now = PlayerProfile.NowMs;
+        if (now >= nextCheckMs)
+        {
+            nextCheckMs = now + 1000;
+            List<ShopItemTemplate> available = PlayerProfile.Config.ShopItemDatabase.Where(IsAvailable).ToList();
+            if (!available.SequenceEqual(Available))
+            {
+                Available = available;
+            }
+        }
+    }
+
+    public bool IsAvailable(ShopItemTemplate item)
+    {
+        return Requirements.AreValid(item.Requirements, Profile, item);
+    }
+
+    // Real-money items go to the store; others are paid in the in-game currency they cost.
+    public bool TryPurchase(ShopItemTemplate item)
+    {
+        bool paid = IsAvailable(item) && (!string.IsNullOrEmpty(item.ProductId) ? PangolinIAP.Purchase(item)
+            : item.Cost == null || Profile.Resources.Spend(item.Cost.type, item.Cost.amount));
+        if (paid)
+        {
+            CompletePurchase(item);
+        }
+        return paid;
+    }
+
+    // Grants and records a paid item (also store purchases made outside the app).
+    public void CompletePurchase(ShopItemTemplate item)
+    {
+        Profile.Resources.Grant(item.Contents);
+        Profile.Stats.RecordPurchase(item.Chest_id, PurchaseRecordType.IAPChestId);
+        Profile.Stats.RecordPurchase(item.Id, PurchaseRecordType.ShopItemId);
+        nextCheckMs = 0;
+    }
+}

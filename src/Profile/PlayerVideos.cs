@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+
+public enum VideoEventType
+{
+    OnMainMenu
+}
+
+public class PlayerVideos : PlayerProfilePart
+{
+    // When each video prompt was last offered.
+    public Dictionary<VideoEventType, long> LastTriggeredMs = new Dictionary<VideoEventType, long>();
+
+    // Prompts whose cooldown has run out may be offered again.
+    public void CheckAllEventDurations()
+    {
+        long expired = PlayerProfile.NowMs - PlayerProfile.Config.GlobalConfig.VideoEventCooldownSeconds * 1000L;
+        foreach (var type in LastTriggeredMs.Where(p => p.Value <= expired).Select(p => p.Key).ToArray())
+        {
+            LastTriggeredMs.Remove(type);
+        }
+    }
+
+    // True when the prompt for this event is due; it then starts its cooldown.
+    public bool TriggerVideoEvent(VideoEventType type)
+    {
+        if (!LastTriggeredMs.TryAdd(type, PlayerProfile.NowMs))
+        {
+            return false;
+        }
+        Profile.Dirty = true;
+        return true;
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections;
+using AdsStub;
+using UnityEngine;
+
+public interface IAds
+{
+    bool IsReady { get; }
+    void Init(IPangolinCoroutineRunner runner);
+}
+
+public class AddImplementation_UnityAds : IAds
+{
+    public bool IsReady { get; private set; }
+
+    public void Init(IPangolinCoroutineRunner runner)
+    {
+        AdsSdk.Initialize("pangolin");
+        runner.StartProfiledCoroutine("AdsLoad", Load());
+    }
+
+    // Asks for a video every 30 seconds until one fills.
+    IEnumerator Load()
+    {
+        while (!(IsReady = AdsSdk.Load("rewardedVideo")))
+        {
+            yield return new WaitForSecondsRealtime(30f);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Services
+{
+    public interface IGameSessionObserver
+    {
+        void SetGameSession(GameSessionModel gameSession);
+    }
+}

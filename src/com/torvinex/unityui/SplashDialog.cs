@@ -1,0 +1,6 @@
+namespace com.torvinex.unityui
+{
+    public class SplashDialog : BaseDialog
+    {
+    }
+}

@@ -1,0 +1,12 @@
+// Stands in for the video ads SDK: initialises, but no ad ever fills.
+namespace AdsStub
+{
+    public static class AdsSdk
+    {
+        public static bool IsInitialized;
+
+        public static void Initialize(string gameId) => IsInitialized = true;
+
+        public static bool Load(string placementId) => false;
+    }
+}

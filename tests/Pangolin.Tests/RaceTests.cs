@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using com.torvinex.pangolin.config;
+using com.torvinex.pangolin.model;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class RaceTests
+{
+    static void FramesUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 3000 && !done(); i++)
+        {
+            Engine.Frame();
+        }
+        Assert.True(done());
+    }
+
+    // Boots the app (the player controller credits distance to App.Instance.Profile) and starts a
+    // race on its profile, driven here frame by frame.
+    static GameSessionModel NewRace(long distanceToBoss)
+    {
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        Engine.Reset();
+        SceneManager.Register("Startup", () =>
+        {
+            new GameObject("App", typeof(App));
+            new GameObject("UnityInitializer", typeof(Amazon.UnityInitializer));
+        });
+        SceneManager.Register("Blank", () => { });
+        SceneManager.LoadScene("Startup");
+        FramesUntil(() => App.Instance && App.Instance.Profile != null && App.Instance.Network.HaveDoneInitialSync);
+        PlayerProfile profile = App.Instance.Profile;
+        profile.Stats.Set(StatType.DistanceToBoss, distanceToBoss, null, false);
+        profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
+        var session = new GameSessionModel(profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
+        session.LogParticipants(new[] { new GlobalLeaderboardModel.Entry { Name = "Near", Distance = 300 }, new GlobalLeaderboardModel.Entry { Name = "Far", Distance = 999999 } });
+        session.Start();
+        Tick(session, 5);
+        Assert.True(session.PlayerVehicle.IsActive);
+        return session;
+    }
+
+    static void Tick(GameSessionModel session, int frames)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            session.Tick(1f / 60f);
+        }
+    }
+
+    [Fact]
+    public void HeldInputFiresProjectilesThatKillAnNpc()
+    {
+        GameSessionModel session = NewRace(1000000);
+        var npc = session.AddVehicle(new VehicleModel(session, session.Config.GetNpcVehicleDatabaseById("raider"), Teams.Enemy), new NpcVehicleController());
+        npc.Runner.Distance = 700;
+        long kills = session.Player.Stats.Get(StatType.VehiclesDestroyed);
+        int hits = 0;
+
+        Input.mousePosition = new Vector3(Screen.width / 2f, 100, 0);
+        Input.SetMouseButton(0, true);
+        // Stands in for the projectile views' trigger relay; a second report of a hit is ignored.
+        for (int i = 0; i < 600 && session.Vehicles.Contains(npc); i++)
+        {
+            Tick(session, 1);
+            foreach (ProjectileModel shot in session.Projectiles.FindAll(p => p.Team == Teams.Friendly && Vector3.Distance(p.Runner.Location, npc.Runner.Location) < 60f))
+            {
+                float before = npc.Health.Current;
+                shot.Controller.CollisionEventFromView(npc, npc.Runner.Location);
+                shot.Controller.CollisionEventFromView(npc, npc.Runner.Location);
+                Assert.Equal(Math.Max(0f, before - shot.Definition.damage), npc.Health.Current, 3);
+                hits++;
+            }
+        }
+        Input.SetMouseButton(0, false);
+
+        Assert.True(hits >= 3);
+        Assert.DoesNotContain(npc, session.Vehicles);
+        Assert.Equal(100, session.Score);
+        Assert.Equal(kills + 1, session.Player.Stats.Get(StatType.VehiclesDestroyed));
+    }
+
+    [Fact]
+    public void ObstacleHitCostsHealthAndCancelsItsDodgeAndPickupsAreCollected()
+    {
+        GameSessionModel session = NewRace(1000000);
+        BaseVehicleController player = session.PlayerVehicle.Controller;
+        long dodges = session.Player.Stats.Get(StatType.ObstaclesDodged);
+        var dodged = new ObstacleModel(1000, session.Config.GetObstacleDatabaseById("barrier"));
+        var spiked = new ObstacleModel(1001, session.Config.GetObstacleDatabaseById("spiked_barrier"));
+        session.Obstacles.Add(spiked);
+
+        player.HandleDodge(dodged, Vector3.zero);
+        player.HandleDodge(spiked, Vector3.zero);
+        player.HandleCollision(spiked);
+        Tick(session, 40);
+
+        // 20 damage plus the obstacle's own +50% buff; its on-hit buff lands on the player.
+        Assert.Equal(70f, session.PlayerVehicle.Health.Current, 3);
+        Assert.DoesNotContain(spiked, session.Obstacles);
+        Assert.Equal(1, session.PlayerVehicle.Buffs.GetStackCount(session.Config.GetBuffDatabaseById("power_shot")));
+        Assert.Equal(dodges + 1, session.Player.Stats.Get(StatType.ObstaclesDodged));
+
+        PickupModel pickup = session.Pickups[0];
+        player.HandleCollision(pickup);
+        player.HandleCollision(pickup);
+        Assert.DoesNotContain(pickup, session.Pickups);
+        Assert.Equal(pickup.Template.amount, session.SessionResources.Get(pickup.Template.resourceType));
+    }
+
+    [Fact]
+    public void BossSpawnsWhenItsDistanceRunsOutAndItsDefeatCompletesTheStage()
+    {
+        GameSessionModel session = NewRace(2000);
+        VehicleModel boss = null;
+        session.OnBossSpawned.AddListener(b => boss = b);
+        Tick(session, 60);
+        Assert.Null(boss);
+        for (int i = 0; i < 600 && boss == null; i++)
+        {
+            Tick(session, 1);
+        }
+        Assert.Equal("boss_tank", boss.Template.id);
+
+        Tick(session, 150);
+        Assert.Equal(1200f, boss.Runner.Distance, 1);
+        Assert.Contains(session.Projectiles, p => p.Team == Teams.Enemy);
+
+        boss.Health.TakeDamage(10000, new DamageSource(), true);
+        Tick(session, 1);
+        Assert.Equal(GameSessionModel.GameState.StageComplete, session.State);
+        Assert.InRange(session.Player.Stats.Get(StatType.DistanceToBoss), 6000, 9000);
+        Tick(session, 130);
+        Assert.Equal(GameSessionModel.GameState.Playing, session.State);
+    }
+
+    [Fact]
+    public void RaceEndsWhenThePlayersVehicleDiesWithXpForRivalsPassed()
+    {
+        GameSessionModel session = NewRace(1000000);
+        Tick(session, 60);
+        session.PlayerVehicle.Health.TakeDamage(1000, new DamageSource(), true);
+        Tick(session, 1);
+
+        Assert.Equal(GameSessionModel.GameState.GameOver, session.State);
+        Assert.Equal(3, Assert.Single(session.RivalsBeaten).XP);
+        Assert.Equal(3, session.SessionResources.Get(ResourceType.Xp));
+    }
+
+    [Fact]
+    public void MenuRaceSpendsAKeyAndBringsItsResourcesHome()
+    {
+        PlayerProfile profile = NewRace(1000000).Player;
+        int keys = profile.Resources.Get(ResourceType.SoftCurrency2);
+        int coins = profile.Resources.Get(ResourceType.SoftCurrency1);
+        App.Instance.StartNewGame();
+        GameRunner runner = null;
+        FramesUntil(() => (runner = UnityEngine.Object.FindObjectOfType<GameRunner>()) && runner.Session != null && runner.Session.State == GameSessionModel.GameState.Playing);
+        Assert.Equal(keys - 1, profile.Resources.Get(ResourceType.SoftCurrency2));
+
+        Engine.Frames(60);
+        runner.Session.SessionResources.Add(ResourceType.SoftCurrency1, 7);
+        runner.Session.PlayerVehicle.Health.TakeDamage(1000, new DamageSource(), true);
+        for (int i = 0; i < 3000 && App.Instance.IsGameActive; i++)
+        {
+            Input.SetMouseButton(0, i % 20 < 10);
+            Engine.Frame();
+        }
+        Input.SetMouseButton(0, false);
+        Assert.False(App.Instance.IsGameActive);
+        Assert.True(profile.Resources.Get(ResourceType.SoftCurrency1) >= coins + 7);
+    }
+}

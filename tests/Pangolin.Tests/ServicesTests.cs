@@ -1,0 +1,119 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using AttributionStub;
+using com.torvinex.servertime;
+using com.torvinex.util;
+using GameServerStub;
+using UnityEngine;
+using Xunit;
+
+public class ServicesTests
+{
+    readonly PangolinCoroutineRunner runner;
+
+    public ServicesTests()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        GameServer.DataPath = Path.Combine(Application.persistentDataPath, "server");
+        ServerTime.Instance = new BasicServerTime();
+        runner = new GameObject("Runner", typeof(PangolinCoroutineRunner)).GetComponent<PangolinCoroutineRunner>();
+    }
+
+    NetworkManager Login(out PlayerProfileUtil util, Action<bool> onBan = null)
+    {
+        util = new PlayerProfileUtil();
+        util.LoadFromDisk();
+        var network = new NetworkManager();
+        network.OnBanInfo += onBan;
+        network.Init(runner, util, LoginStartMode.Online);
+        Engine.Frames(3);
+        return network;
+    }
+
+    [Fact]
+    public void SequenceRunnerRunsStepsInOrderAndWaitsWhilePaused()
+    {
+        var sequence = new SequenceRunner();
+        var log = new List<string>();
+        IEnumerator Step(string id)
+        {
+            log.Add(id);
+            sequence.Pause(id == "a");
+            yield return null;
+        }
+        sequence.Activate(runner);
+        sequence.Pause(true);
+        sequence.QueueAppend(() => Step("a"));
+        sequence.QueueAppend<string>(Step, "b");
+        Engine.Frames(3);
+        Assert.Empty(log);
+        sequence.Pause(false);
+        Engine.Frames(3);
+        Assert.Equal(new[] { "a" }, log);
+        sequence.Pause(false);
+        sequence.QueueAppend<string>(Step, "c");
+        Engine.Frames(5);
+        Assert.Equal(new[] { "a", "b", "c" }, log);
+    }
+
+    [Fact]
+    public void LoginAssignsServerIdAndReportsBanAndMaintenanceFromServerData()
+    {
+        bool? banned = null;
+        var network = Login(out var util, b => banned = b);
+        string serverId = util.Profile.ServerClide;
+        Assert.True(network.HaveDoneInitialSync && serverId != null);
+        Assert.False(banned | util.Profile.IsInMaintenanceMode);
+        util.SaveAndSend();
+
+        var accounts = GameServer.Accounts();
+        accounts[0].Banned = accounts[0].Maintenance = true;
+        GameServer.Save(accounts);
+        Login(out util, b => banned = b);
+        Assert.Equal(serverId, util.Profile.ServerClide);
+        Assert.True(banned & util.Profile.IsInMaintenanceMode);
+    }
+
+    [Fact]
+    public void RecoveryByCodeTakesOverTheKnownAccount()
+    {
+        var network = Login(out var first);
+        first.Profile.Name = "Ace";
+        network.SendProfile(first.Profile);
+        network.ForceFlushAllPending();
+        Engine.Frames(3);
+        Assert.False(network.IsForceFlushPending || network.IsAwaitingResponses);
+        Account account = GameServer.GetAccount(first.Profile.ServerClide);
+
+        File.Delete(PlayerProfileUtil.FilePath);
+        var other = Login(out var second);
+        var results = new List<string>();
+        other.OnRecoverLogin += results.Add;
+        runner.StartCoroutine(other.RecoverAccount("NOPE"));
+        Assert.True(other.AccountRecoveryInProgress);
+        Engine.Frames(2);
+        runner.StartCoroutine(other.RecoverAccount(account.RecoveryCode.ToLowerInvariant()));
+        Engine.Frames(2);
+        Assert.Equal(new[] { null, account.ServerClide }, results);
+        Assert.Equal(("Ace", account.ServerClide), (second.Profile.Name, second.Profile.ServerClide));
+    }
+
+    [Fact]
+    public void DeepLinkDeliveredBeforeStartIsCachedForTheApp()
+    {
+        AttributionSdk.Reset();
+        AppsFlyerUtils.OnDeepLinkAttributionRecieved = null;
+        AppsFlyerUtils.DeepLinkAttributionReferences.Clear();
+        AttributionSdk.Deliver("fastlane://open/shop/gems");
+        AppsFlyerUtils.Start();
+        Assert.Equal(new[] { "fastlane://open/shop/gems" }, AppsFlyerUtils.DeepLinkAttributionReferences);
+
+        string received = null;
+        AppsFlyerUtils.OnDeepLinkAttributionRecieved = link => received = link;
+        AttributionSdk.Deliver("https://go.example/x?c=1&af_dp=fastlane%3A%2F%2Floot%2Fa");
+        Assert.Equal("fastlane://loot/a", new Uri(received).ParseQueryString()["af_dp"]);
+    }
+}

@@ -1,0 +1,81 @@
+using System.IO;
+using com.torvinex.pangolin.config;
+using com.torvinex.utils;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ViewsTests
+{
+    class Probe : MonoBehaviour, IPoolableGameObject
+    {
+        public int Awakes, Sleeps;
+        public void OnPoolAwake() { Awakes++; }
+        public void OnPoolSleep() { Sleeps++; }
+    }
+
+    [Fact]
+    public void PoolSendsTakeAndReleaseMessagesAndReuses()
+    {
+        Engine.Reset();
+        var prefab = new GameObject("Probe");
+        prefab.AddComponent<Probe>();
+        var pool = new GameObjectPool();
+        Probe probe = pool.TryGetC(prefab.GetComponent<Probe>(), null);
+        GameObjectPool.Release(probe);
+        GameObjectPool.Release(probe);
+        Assert.Equal((1, 1), (probe.Awakes, probe.Sleeps));
+        Assert.False(probe.gameObject.activeInHierarchy);
+        Assert.Same(probe, pool.TryGetC(prefab.GetComponent<Probe>(), null));
+        Assert.Equal(2, probe.Awakes);
+    }
+
+    [Fact]
+    public void ExplosionReturnsItselfToThePoolWhenDone()
+    {
+        Engine.Reset();
+        var pool = new GameObjectPool();
+        var prefab = Resources.Load<GameObject>("Effects/Explosion");
+        PooledGameObject explosion = pool.TryGet(prefab, null);
+        Engine.Frames(10);
+        Assert.True(explosion.gameObject.activeInHierarchy);
+        Engine.Frames(20);
+        Assert.False(explosion.gameObject.activeInHierarchy);
+        Assert.Same(explosion, pool.TryGet(prefab, null));
+        Assert.Equal("Explosion1", explosion.GetComponent<SpriteRenderer>().sprite.name);
+    }
+
+    [Fact]
+    public void ObstacleOverlappingThePlayerReachesItsController()
+    {
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        Engine.Reset();
+        SceneManager.Register("Startup", () => new GameObject("App", typeof(App)));
+        SceneManager.Register("Blank", () => { });
+        SceneManager.LoadScene("Startup");
+        for (int i = 0; i < 3000 && Engine.Find("RootUI/DialogLayer/MainMenu") == null; i++)
+        {
+            Engine.Frame();
+        }
+
+        var session = new GameSessionModel(App.Instance.Profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
+        session.Start();
+        ViewManager.Create(session);
+        for (int i = 0; i < 5; i++)
+        {
+            session.Tick(1f / 60f);
+            Engine.Frame();
+        }
+        VehicleModel player = session.PlayerVehicle;
+        Assert.True(player.IsActive);
+        Assert.Contains("Player [Player]", Engine.Screen());
+
+        var obstacle = new ObstacleModel(session.NextId(), session.Config.GetObstacleDatabaseById("barrier"));
+        obstacle.Runner.Position = player.Runner.Position;
+        obstacle.Runner.Distance = player.Runner.Distance;
+        session.Obstacles.Add(obstacle);
+        Engine.Frames(2);
+        Assert.Contains("Barrier [Barrier]", Engine.Screen());
+        Assert.True(player.Health.Current < player.Health.Max);
+    }
+}
