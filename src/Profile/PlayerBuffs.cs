@@ -27,10 +27,9 @@ public class PlayerBuffs : PlayerProfilePart
         return bonus;
     }
 
-    // The race's reward-bonus boosts are used up.
+    // Boosts used in the race are used up; one is deselected when none are left.
     public void PruneRaceRewardsBuffs() => Consume(b => b.buff.BonusPercent > 0);
 
-    // So are the rest; a boost is deselected when none are left.
     public void PruneRaceAmountLimitedBuffs() => Consume(b => true);
 
     void Consume(Func<RaceBoostTemplate, bool> which)

@@ -59,8 +59,7 @@ public class PlayerMissions : PlayerProfilePart
         }
     }
 
-    // One tutorial and one legacy mission at a time (config order) come first, then a random one of the category.
-    // Event missions belong to their event.
+    // One tutorial and one legacy mission at a time (config order) first, then a random one of the category.
     MissionTemplate NextTemplate(MissionCategoryType category)
     {
         GameConfig config = PlayerProfile.Config;

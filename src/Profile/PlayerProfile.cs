@@ -28,9 +28,7 @@ public class PlayerProfile
     public string SelectedVehicleId;
     public Dictionary<string, int> Upgrades = new Dictionary<string, int>();
     public int LeagueTier;
-    public List<string> CompletedOnboardingFlows = new List<string>();
-    public List<string> SavedTutorialPhases = new List<string>();
-    public List<string> DeeplinkRefs = new List<string>();
+    public HashSet<string> CompletedOnboardingFlows = new HashSet<string>(), SavedTutorialPhases = new HashSet<string>(), DeeplinkRefs = new HashSet<string>();
 
     public PlayerStats Stats = new PlayerStats();
     public PlayerResources Resources = new PlayerResources();
@@ -77,9 +75,9 @@ public class PlayerProfile
     // Mends what a profile from an older client or config may lack or still reference.
     public void PostLoadProfileChecks()
     {
-        if (Config.GetPlayerVehicleDatabaseById(SelectedVehicleId ?? string.Empty) == null && Config.PlayerVehicleDatabase.Length > 0)
+        if (Config.GetPlayerVehicleDatabaseById(SelectedVehicleId) == null)
         {
-            SelectedVehicleId = Config.PlayerVehicleDatabase[0].id;
+            SelectedVehicleId = Config.PlayerVehicleDatabase.FirstOrDefault()?.id;
             Dirty = true;
         }
         Missions.ActiveMissions.RemoveAll(m => m.Template == null);
@@ -88,11 +86,8 @@ public class PlayerProfile
 
     internal void RecordTutorialPhase(OnboardingFlowTemplate flow, TutorialPhaseTemplate phase)
     {
-        if (!SavedTutorialPhases.Contains(phase.id))
-        {
-            SavedTutorialPhases.Add(phase.id);
-        }
-        if (phase.id == flow.tutorialPhases.Last().id && !CompletedOnboardingFlows.Contains(flow.id))
+        SavedTutorialPhases.Add(phase.id);
+        if (phase.id == flow.tutorialPhases.Last().id)
         {
             CompletedOnboardingFlows.Add(flow.id);
         }

@@ -7,7 +7,6 @@ public class PlayerProfileUtil
 {
     static readonly JsonSerializerSettings JsonSettings = new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace };
 
-    // The current profile's EventBus; it outlives profile swaps.
     public readonly EventBus CurrentProfileBus = new EventBus();
 
     public PlayerProfile Profile { get; private set; }

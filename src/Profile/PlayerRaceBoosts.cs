@@ -4,17 +4,13 @@ using com.torvinex.pangolin.events;
 
 public class PlayerRaceBoosts : PlayerProfilePart
 {
-    public List<string> Selected = new List<string>();
+    public HashSet<string> Selected = new HashSet<string>();
 
     public bool IsSelected(RaceBoostTemplate template) => Selected.Contains(template.id);
 
     public void ToggleBoost(RaceBoostTemplate template)
     {
-        bool isSelected = !Selected.Remove(template.id);
-        if (isSelected)
-        {
-            Selected.Add(template.id);
-        }
+        bool isSelected = Selected.Add(template.id) || !Selected.Remove(template.id);
         Profile.Dirty = true;
         Profile.EventBus.Fire(new RaceBoostSelected { template = template, isSelected = isSelected });
     }

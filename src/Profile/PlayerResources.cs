@@ -85,7 +85,6 @@ public class PlayerResources : PlayerProfilePart
         }
     }
 
-    // Level N is entry N-1 of PlayerLevelDatabase; null past the last level.
     public PlayerLevelTemplate GetLevel(int level)
     {
         PlayerLevelTemplate[] levels = PlayerProfile.Config.PlayerLevelDatabase;

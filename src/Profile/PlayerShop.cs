@@ -6,16 +6,15 @@ using Newtonsoft.Json;
 
 public class PlayerShop : PlayerProfilePart
 {
-    // The shop items the player may see now, checked about once a second; replaced only when the set changes.
+    // The shop items the player may see now, checked about once a (game) second; replaced only when the set changes.
     [JsonIgnore] public List<ShopItemTemplate> Available = new List<ShopItemTemplate>();
-    long nextCheckMs;
+    float nextCheck;
 
     public void CheckShopUpdate()
     {
-        long now = PlayerProfile.NowMs;
-        if (now >= nextCheckMs)
+        if (UnityEngine.Time.realtimeSinceStartup >= nextCheck)
         {
-            nextCheckMs = now + 1000;
+            nextCheck = UnityEngine.Time.realtimeSinceStartup + 1f;
             List<ShopItemTemplate> available = PlayerProfile.Config.ShopItemDatabase.Where(IsAvailable).ToList();
             if (!available.SequenceEqual(Available))
             {
@@ -29,7 +28,6 @@ public class PlayerShop : PlayerProfilePart
         return Requirements.AreValid(item.Requirements, Profile, item);
     }
 
-    // Real-money items go to the store; others are paid in the in-game currency they cost.
     public bool TryPurchase(ShopItemTemplate item)
     {
         bool paid = IsAvailable(item) && (!string.IsNullOrEmpty(item.ProductId) ? PangolinIAP.Purchase(item)
@@ -47,6 +45,6 @@ public class PlayerShop : PlayerProfilePart
         Profile.Resources.Grant(item.Contents);
         Profile.Stats.RecordPurchase(item.Chest_id, PurchaseRecordType.IAPChestId);
         Profile.Stats.RecordPurchase(item.Id, PurchaseRecordType.ShopItemId);
-        nextCheckMs = 0;
+        nextCheck = 0;
     }
 }

@@ -14,7 +14,7 @@ public class PlayerStats : PlayerProfilePart
     }
 
     public Dictionary<StatScopeType, Dictionary<StatType, long>> Scopes = new Dictionary<StatScopeType, Dictionary<StatType, long>>();
-    public List<StatScopeType> ActiveScopes = new List<StatScopeType>();
+    public HashSet<StatScopeType> ActiveScopes = new HashSet<StatScopeType>();
     public DateTime LastLoginTime, PreviousLoginTime;
     public List<PurchaseRecord> Purchases = new List<PurchaseRecord>();
 
@@ -66,7 +66,6 @@ public class PlayerStats : PlayerProfilePart
     public void AddScope(StatScopeType scope)
     {
         Scopes[scope] = new Dictionary<StatType, long>();
-        ActiveScopes.Remove(scope);
         ActiveScopes.Add(scope);
     }
 
@@ -89,7 +88,6 @@ public class PlayerStats : PlayerProfilePart
         }
     }
 
-    // No conditions always pass.
     public bool CheckConditions(StatCondition[] conditions, TestTypes test)
     {
         return conditions == null || conditions.Length == 0
@@ -146,12 +144,11 @@ public class PlayerStats : PlayerProfilePart
         {
             tags.Remove(tag);
         }
-        else if (!tags.ContainsKey(tag))
+        else
         {
-            tags[tag] = 1;
+            tags.TryAdd(tag, 1);
         }
     }
 
-    // None means no tag is needed.
     public bool HasTag(MissionTagType tag) => tag == MissionTagType.None || tags.ContainsKey(tag);
 }

@@ -8,10 +8,8 @@ public enum VideoEventType
 
 public class PlayerVideos : PlayerProfilePart
 {
-    // When each video prompt was last offered.
     public Dictionary<VideoEventType, long> LastTriggeredMs = new Dictionary<VideoEventType, long>();
 
-    // Prompts whose cooldown has run out may be offered again.
     public void CheckAllEventDurations()
     {
         long expired = PlayerProfile.NowMs - PlayerProfile.Config.GlobalConfig.VideoEventCooldownSeconds * 1000L;
@@ -21,7 +19,7 @@ public class PlayerVideos : PlayerProfilePart
         }
     }
 
-    // True when the prompt for this event is due; it then starts its cooldown.
+    // True when the prompt for this event is due (its cooldown has run out).
     public bool TriggerVideoEvent(VideoEventType type)
     {
         if (!LastTriggeredMs.TryAdd(type, PlayerProfile.NowMs))

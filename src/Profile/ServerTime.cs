@@ -4,15 +4,14 @@ public abstract class ServerTime
 {
     public static ServerTime Instance { get; set; } = new com.torvinex.servertime.BasicServerTime();
 
-    // Server clock minus the local reference, as the server last reported it.
-    protected long OffsetMs;
+    // Server time minus the local reference when the server last reported it.
+    long offsetMs;
 
-    public abstract long GetCurrentTimeLongMs();
+    protected abstract long ReferenceMs();
 
-    public abstract void SetServerTimeMs(long serverNowMs);
+    public long GetCurrentTimeLongMs() => ReferenceMs() + offsetMs;
 
-    public DateTime GetCurrentTime()
-    {
-        return DateTimeOffset.FromUnixTimeMilliseconds(GetCurrentTimeLongMs()).UtcDateTime;
-    }
+    public void SetServerTimeMs(long serverNowMs) => offsetMs = serverNowMs - ReferenceMs();
+
+    public DateTime GetCurrentTime() => DateTimeOffset.FromUnixTimeMilliseconds(GetCurrentTimeLongMs()).UtcDateTime;
 }

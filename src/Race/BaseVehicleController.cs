@@ -5,21 +5,9 @@ public class BaseVehicleController : IController
 {
     public GameSessionModel GameSession { get; private set; }
     public VehicleModel Model { get; private set; }
-
-    public Health Health
-    {
-        get { return Model.Health; }
-    }
-
-    public Buffable Buffs
-    {
-        get { return Model.Buffs; }
-    }
-
-    public float FinalMoveSpeed
-    {
-        get { return Model.Template.moveSpeed; }
-    }
+    public Health Health { get { return Model.Health; } }
+    public Buffable Buffs { get { return Model.Buffs; } }
+    public float FinalMoveSpeed { get { return Model.Template.moveSpeed; } }
 
     public virtual void Init(GameSessionModel gameSession, VehicleModel vehicle)
     {
@@ -40,10 +28,7 @@ public class BaseVehicleController : IController
     {
         foreach (DroneModel drone in Model.Drones)
         {
-            if (drone != null)
-            {
-                drone.Tick();
-            }
+            drone?.Tick();
         }
     }
 
@@ -60,30 +45,20 @@ public class BaseVehicleController : IController
     // A dodge seen by an NPC's dodge collider is the player's dodge of that NPC.
     public virtual void HandleDodge(IDodgeable other, Vector3 position)
     {
-        VehicleModel vehicle = other as VehicleModel;
-        if (!Model.IsPlayer && vehicle != null && vehicle.IsPlayer && vehicle.Controller != null)
+        VehicleModel player = other as VehicleModel;
+        if (!Model.IsPlayer && player != null && player.IsPlayer)
         {
-            vehicle.Controller.HandleDodge(Model, position);
+            player.Controller.HandleDodge(Model, position);
         }
     }
 
-    // Rammed vehicles take the other's full health as damage; a hit obstacle is destroyed.
+    // A rammed enemy deals its full health as damage.
     public virtual void HandleCollision(ICollidable other)
     {
-        if (!Model.IsActive || !GameSession.Vehicles.Contains(Model))
-        {
-            return;
-        }
-
         VehicleModel vehicle = other as VehicleModel;
-        if (vehicle != null && vehicle.Team != Model.Team)
+        if (Model.IsActive && GameSession.Vehicles.Contains(Model) && vehicle != null && vehicle.Team != Model.Team)
         {
             Health.TakeDamage(vehicle.Health.Max, new DamageSource { type = "vehicle", id = vehicle.Template.id }, false);
-        }
-
-        if (other is ObstacleModel)
-        {
-            GameSession.Obstacles.Remove((ObstacleModel)other);
         }
     }
 

@@ -53,8 +53,6 @@ public class GameSessionModel
     private float stageCompleteUntil;
     private uint lastId;
 
-    // The player's vehicle is the profile's selected one, with its upgrades, drones and the buffs
-    // the race starts with.
     public GameSessionModel(PlayerProfile player, GameConfig config, IInputController playerInput, PlayerBuffTemplate[] buffs, ZoneTemplate zone)
     {
         Player = player;
@@ -93,7 +91,7 @@ public class GameSessionModel
         return ++lastId;
     }
 
-    // The leaderboard entries ahead of the player at the start are the rivals this race can pass.
+    // Leaderboard entries ahead at the start are the rivals this race can pass.
     public void LogParticipants(IEnumerable<GlobalLeaderboardModel.Entry> entries)
     {
         SetState(GameState.LogParticipants);
@@ -106,7 +104,7 @@ public class GameSessionModel
         SetState(GameState.Playing);
     }
 
-    // The world scrolls at the active vehicle's speed, even while no vehicle is active yet.
+    // The world scrolls at the active vehicle's speed, even while it is not active yet.
     public void Tick(float deltaTime)
     {
         if (State != GameState.Playing && State != GameState.StageComplete)
@@ -166,7 +164,6 @@ public class GameSessionModel
         OnBossSpawned.Fire(AddVehicle(Boss, new NpcVehicleController()));
     }
 
-    // The normal vehicle goes dormant; a forced zone change brings the transformation's zone.
     public void SpawnTransformation(VehicleTemplate template)
     {
         VehicleModel transformation = new VehicleModel(this, template, Teams.Friendly) { IsPlayer = true, IsTransformation = true, Upgrades = Player.Upgrades };
@@ -209,8 +206,6 @@ public class GameSessionModel
         }
     }
 
-    // The boss leaves a stage complete, the transformation hands back to the normal vehicle and
-    // the player's own vehicle ends the race.
     public void DestroyVehicleModel(VehicleModel vehicle)
     {
         if (!Vehicles.Remove(vehicle))
@@ -239,7 +234,6 @@ public class GameSessionModel
         }
     }
 
-    // Destroys every obstacle and deals full health to every enemy on screen.
     public void ScreenWipe(VehicleModel source, bool piercing)
     {
         Obstacles.Clear();
@@ -264,8 +258,7 @@ public class GameSessionModel
         Player.Stats.Set(stat, (long)Random.Range(min, max), current => current <= 0, triggerEvents: false);
     }
 
-    // Each rival passed pays XP by its distance, the bonus rival by the score; the session's
-    // resources carry it to the profile.
+    // Rivals passed pay XP by their distance, the bonus rival by the score.
     private void EndRace()
     {
         XPRival = new RivalBeaten { XP = (int)(Score / 10), EntryModel = new GlobalLeaderboardModel.Entry { Name = Player.Name, PortraitSprite = Player.ProfileImage } };

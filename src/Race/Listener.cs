@@ -1,21 +1,24 @@
 using System;
 using System.Collections.Generic;
 
-// Listeners are fired over a copy, so a handler may remove itself while it runs.
-public class Listener
+// Handlers are fired over a copy, so one may remove itself while it runs.
+public class Listeners<THandler> where THandler : Delegate
 {
-    private readonly List<Action> handlers = new List<Action>();
+    protected readonly List<THandler> handlers = new List<THandler>();
 
-    public void AddListener(Action handler)
+    public void AddListener(THandler handler)
     {
         handlers.Add(handler);
     }
 
-    public void RemoveListener(Action handler)
+    public void RemoveListener(THandler handler)
     {
         handlers.Remove(handler);
     }
+}
 
+public class Listener : Listeners<Action>
+{
     public void Fire()
     {
         foreach (Action handler in handlers.ToArray())
@@ -25,20 +28,8 @@ public class Listener
     }
 }
 
-public class Listener<T>
+public class Listener<T> : Listeners<Action<T>>
 {
-    private readonly List<Action<T>> handlers = new List<Action<T>>();
-
-    public void AddListener(Action<T> handler)
-    {
-        handlers.Add(handler);
-    }
-
-    public void RemoveListener(Action<T> handler)
-    {
-        handlers.Remove(handler);
-    }
-
     public void Fire(T value)
     {
         foreach (Action<T> handler in handlers.ToArray())
@@ -48,20 +39,8 @@ public class Listener<T>
     }
 }
 
-public class Listener<T1, T2>
+public class Listener<T1, T2> : Listeners<Action<T1, T2>>
 {
-    private readonly List<Action<T1, T2>> handlers = new List<Action<T1, T2>>();
-
-    public void AddListener(Action<T1, T2> handler)
-    {
-        handlers.Add(handler);
-    }
-
-    public void RemoveListener(Action<T1, T2> handler)
-    {
-        handlers.Remove(handler);
-    }
-
     public void Fire(T1 first, T2 second)
     {
         foreach (Action<T1, T2> handler in handlers.ToArray())

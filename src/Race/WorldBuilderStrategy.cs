@@ -1,9 +1,8 @@
 using UnityEngine;
 using com.torvinex.pangolin.config;
 
-// Lays the zone's road chunks ahead (a transition chunk first after a zone change) with a pickup
-// on each, plays the zone's obstacle sequences one after another, and counts the profile's
-// DistanceToBoss/DistanceToTransformation down by the distance scrolled.
+// Lays the zone's chunks ahead (a transition first after a zone change) with a pickup on each,
+// plays its obstacle sequences and counts DistanceToBoss/DistanceToTransformation down.
 public class WorldBuilderStrategy
 {
     public enum ZoneNotifyTypes
@@ -44,7 +43,7 @@ public class WorldBuilderStrategy
         });
     }
 
-    // A chunk is passed, and its zone becomes the active one, when its near edge reaches 0.
+    // A chunk is passed, and its zone becomes active, when its near edge reaches 0.
     public void Tick(float deltaTime)
     {
         float delta = session.ScrollDelta;
@@ -79,11 +78,9 @@ public class WorldBuilderStrategy
             return;
         }
 
-        // The boss counts down only while none is alive, the transformation only while not
-        // transformed.
-        if (session.Boss == null && buildZone.boss != null && CountDown(StatType.DistanceToBoss, whole))
+        if (session.Boss == null && session.ActiveZoneTemplate.boss != null && CountDown(StatType.DistanceToBoss, whole))
         {
-            session.SpawnBoss(buildZone.boss);
+            session.SpawnBoss(session.ActiveZoneTemplate.boss);
         }
         VehicleTemplate transformation = ((PlayerVehicleTemplate)session.PlayerVehicle.Template).transformation;
         if (!session.ActiveVehicle.IsTransformation && transformation != null && CountDown(StatType.DistanceToTransformation, whole))
@@ -99,7 +96,6 @@ public class WorldBuilderStrategy
         return left <= 0;
     }
 
-    // A transition chunk blends from the last chunk of the zone being left.
     private void LayChunk()
     {
         RoadChunkTemplate template = buildZone.roadChunks[chunkIndex++ % buildZone.roadChunks.Length];
@@ -124,8 +120,7 @@ public class WorldBuilderStrategy
         }
     }
 
-    // An item spawns once both its distance and time delays since the sequence's start have
-    // passed; after the last one the next sequence waits for a cooldown distance.
+    // Items spawn once their distance and time delays have passed.
     private void TickSequence(float deltaTime)
     {
         if (sequence == null)
@@ -151,7 +146,6 @@ public class WorldBuilderStrategy
         sequence = null;
     }
 
-    // A weighted pick among the zone's sequences whose minimum distance is reached.
     private void StartSequence()
     {
         ObstacleSequenceTemplate[] candidates = System.Array.ConvertAll(buildZone.obstacleSequenceIds, id => session.Config.GetObstacleSequenceDatabaseById(id));

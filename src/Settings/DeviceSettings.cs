@@ -6,16 +6,9 @@ public static class DeviceSettings
     public static bool AppsFlyerEnabled = true;
     public static bool KinesisFirehoseEnabled = true;
 
-    // The "Language" setting (a culture name) when there is one, else the culture's language.
-    public static string Language
-    {
-        get
-        {
-            string setting = PlayerPrefs.GetString("Language", "");
-            return setting != "" ? setting : SALang.Culture.TwoLetterISOLanguageName;
-        }
-    }
+    public static string Language => SALang.Culture.TwoLetterISOLanguageName;
 
+    // The "Language" setting (a culture name) when there is one, else the device's culture.
     public static void UpdateCulture()
     {
         string setting = PlayerPrefs.GetString("Language", "");

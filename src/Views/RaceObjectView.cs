@@ -1,9 +1,8 @@
 using UnityEngine;
 using com.torvinex.utils;
 
-// Pooled view of an obstacle, pickup, projectile or drone. It follows the model's runner, and its
-// trigger collider (drones have none) hands hits with vehicles to the models as
-// VehicleCollisionEvent does for vehicles.
+// View of an obstacle, pickup, projectile or drone following its runner; its trigger collider (drones
+// have none) hands hits with vehicles on as VehicleCollisionEvent does.
 public class RaceObjectView : MonoBehaviour, ITickable
 {
     // Used when the model gives no world size.

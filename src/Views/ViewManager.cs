@@ -4,11 +4,10 @@ using System.Linq;
 using UnityEngine;
 using com.torvinex.utils;
 
-// Made by GameRunner for a race: each frame it makes views for new models of the session, returns a
-// view to the pool once its model has left the session, and ticks the rest.
+// Each frame: views for the session's new models, pooled back once their model has gone, ticks.
 public class ViewManager : MonoBehaviour
 {
-    // A model whose prefab failed to load keeps a null view, so it is not retried every frame.
+    // A model whose prefab failed to load keeps a null view (no retry).
     private readonly Dictionary<object, ITickable> views = new Dictionary<object, ITickable>();
     private readonly HashSet<object> live = new HashSet<object>();
 

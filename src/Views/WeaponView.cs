@@ -2,8 +2,8 @@ using UnityEngine;
 using com.torvinex.pangolin.config;
 using com.torvinex.utils;
 
-// A weapon mounted on a vehicle; its muzzle flash shows for a moment after each shot of its hardpoint.
-public class WeaponView : MonoBehaviour, IPoolableGameObject
+// A vehicle's weapon; its muzzle flash shows for a moment after each shot of its hardpoint.
+public class WeaponView : MonoBehaviour
 {
     [SerializeField]
     private GameObject MuzzleFlash;
@@ -15,8 +15,10 @@ public class WeaponView : MonoBehaviour, IPoolableGameObject
     private int shots;
     private readonly Timer flashTimer = new Timer();
 
-    public PooledGameObject PooledObject { get; private set; }
-    public WeaponTemplate Weapon { get; private set; }
+    public PooledGameObject PooledObject
+    {
+        get { return GetComponent<PooledGameObject>(); }
+    }
 
     public static WeaponView MakeView(VehicleWeapons weapons, WeaponHardpointItem hardpoint, WeaponTemplate weapon, GameObject parent, GameObjectPool pool)
     {
@@ -32,7 +34,6 @@ public class WeaponView : MonoBehaviour, IPoolableGameObject
         view.transform.localPosition = new Vector3(hardpoint.position, hardpoint.distance) / 100;
         view.weapons = weapons;
         view.hardpoint = hardpoint;
-        view.Weapon = weapon;
         view.shots = weapons.ShotCount(hardpoint);
         view.MuzzleFlash.SetActive(false);
         return view;
@@ -51,20 +52,5 @@ public class WeaponView : MonoBehaviour, IPoolableGameObject
         {
             MuzzleFlash.SetActive(false);
         }
-    }
-
-    public void OnPoolAwake()
-    {
-        if (PooledObject == null)
-        {
-            PooledObject = GetComponent<PooledGameObject>();
-        }
-    }
-
-    public void OnPoolSleep()
-    {
-        weapons = null;
-        hardpoint = null;
-        Weapon = null;
     }
 }

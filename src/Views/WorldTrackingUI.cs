@@ -1,8 +1,7 @@
 using UnityEngine;
 using com.torvinex.utils;
 
-// A UI widget that follows a world transform; after LoseTracking it stays where it was and, with a
-// LostLifetime above zero, hides itself once that time has passed.
+// Follows a world transform; after LoseTracking it stays put and hides after LostLifetime (if > 0).
 public class WorldTrackingUI : MonoBehaviour
 {
     [SerializeField]
@@ -30,7 +29,7 @@ public class WorldTrackingUI : MonoBehaviour
             return;
         }
 
-        // The engine has no camera, so the UI layer shares world space and the screen offset adds on.
+        // No camera: the UI shares world space.
         transform.position = target.position + worldOffset + new Vector3(screenOffset.x, screenOffset.y, 0);
     }
 

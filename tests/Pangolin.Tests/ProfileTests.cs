@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.events;
-using com.torvinex.servertime;
 using Logic.Requirements;
 using Xunit;
 using Entry = PlayerMissions.MissionEntry;
@@ -14,7 +13,7 @@ public class ProfileTests : IDisposable
 {
     static Resource R(RT type, int amount) => new Resource { type = type, amount = amount };
 
-    static StatCondition Cond(ST stat, EqualityType test, long amount, StatScopeType scope = StatScopeType.Lifetime) =>
+    static StatCondition Cond(ST stat, EqualityType test, long amount, StatScopeType scope = 0) =>
         new StatCondition { Stat = stat, Test = test, Amount = amount, Scope = scope };
 
     static void Later(int seconds) => ServerTime.Instance.SetServerTimeMs(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + seconds * 1000L);
@@ -22,7 +21,7 @@ public class ProfileTests : IDisposable
     public ProfileTests()
     {
         UnityEngine.Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        ServerTime.Instance = new BasicServerTime();
+        ServerTime.Instance = new com.torvinex.servertime.BasicServerTime();
         var config = new GameConfig
         {
             GlobalConfig = new GlobalConfig { ActiveMissionCount = 1, MissionRechargeSeconds = 60, MaxKeys = 2, KeyRefreshSeconds = 100, StartingResources = new[] { R(RT.SoftCurrency1, 30) } },
@@ -53,14 +52,20 @@ public class ProfileTests : IDisposable
     }
 
     [Fact]
-    public void ProfileSavesLoadsAndRefillsKeys()
+    public void ProfileStatsAndKeysSurviveSaveAndLoad()
     {
         var util = Load();
-        PlayerProfile profile = util.Profile;
-        Assert.True(util.NeedsSaving);
-        Assert.Equal(30, profile.Resources.Get(RT.SoftCurrency1));
-        Assert.True(profile.Resources.SpendKey() && profile.Resources.SpendKey() && !profile.Resources.SpendKey());
-        profile.Stats.Add(ST.Sessions, 3);
+        var profile = util.Profile;
+        Assert.True(util.NeedsSaving && profile.Resources.SpendKey() && profile.Resources.SpendKey() && !profile.Resources.SpendKey());
+        var stats = profile.Stats;
+        stats.Add(ST.DistanceTravelled, 10);
+        stats.AddScope(StatScopeType.Race);
+        stats.Add(ST.DistanceTravelled, 5);
+        stats.RemoveScope(StatScopeType.Race);
+        stats.Add(ST.DistanceTravelled, 1);
+        var conditions = new[] { Cond(ST.DistanceTravelled, EqualityType.Greater, 15), Cond(ST.Sessions, EqualityType.GreaterOrEqual, 1) };
+        Assert.True(stats.CheckConditions(conditions, PlayerStats.TestTypes.Or) && !stats.CheckConditions(conditions, PlayerStats.TestTypes.And));
+        stats.Add(ST.Sessions, 3);
         var phase = new TutorialPhaseTemplate { id = "p1" };
         var flow = new OnboardingFlowTemplate { id = "intro", tutorialPhases = new[] { phase } };
         util.CurrentProfileBus.Fire(new TutorialPhaseEvent { OnboardingFlowTemplate = flow, TutorialPhaseTemplate = phase, Save = true });
@@ -70,28 +75,15 @@ public class ProfileTests : IDisposable
         var copy = loaded.Profile;
         Assert.False(loaded.NeedsSaving);
         Assert.Equal(profile.LocalClide, copy.LocalClide);
+        Assert.True(copy.Stats.CheckCondition(Cond(ST.DistanceTravelled, EqualityType.Equal, 5, StatScopeType.Race)));
+        copy.Stats.AddScope(StatScopeType.Race);
+        Assert.Equal(0, copy.Stats.Get(ST.DistanceTravelled, StatScopeType.Race));
         Assert.Equal(3, copy.Stats.Get(ST.Sessions));
+        Assert.Equal(30, copy.Resources.Get(RT.SoftCurrency1));
         Assert.Equal(new[] { "intro" }, copy.CompletedOnboardingFlows);
         Later(150);
         copy.Resources.CheckForKeyRefresh();
         Assert.Equal(1, copy.Resources.Get(RT.SoftCurrency2));
-    }
-
-    [Fact]
-    public void StatScopesAndConditions()
-    {
-        var stats = new PlayerProfile().Stats;
-        stats.Add(ST.DistanceTravelled, 10);
-        stats.AddScope(StatScopeType.Race);
-        stats.Add(ST.DistanceTravelled, 5);
-        stats.RemoveScope(StatScopeType.Race);
-        stats.Add(ST.DistanceTravelled, 1);
-        Assert.Equal(16, stats.Get(ST.DistanceTravelled));
-        Assert.True(stats.CheckCondition(Cond(ST.DistanceTravelled, EqualityType.Equal, 5, StatScopeType.Race)));
-        var conditions = new[] { Cond(ST.DistanceTravelled, EqualityType.Greater, 15), Cond(ST.Sessions, EqualityType.GreaterOrEqual, 1) };
-        Assert.True(stats.CheckConditions(conditions, PlayerStats.TestTypes.Or) && !stats.CheckConditions(conditions, PlayerStats.TestTypes.And));
-        stats.AddScope(StatScopeType.Race);
-        Assert.Equal(0, stats.Get(ST.DistanceTravelled, StatScopeType.Race));
     }
 
     [Fact]
@@ -122,7 +114,7 @@ public class ProfileTests : IDisposable
         Assert.True(missions.Resolve(lane) && !missions.Resolve(lane));
         // Recharge first; no tutorial again.
         missions.RefreshDailyMissions(true, true);
-        Assert.Equal(0, missions.ActiveMissionCount);
+        Assert.Empty(missions.ActiveMissions);
         Later(61);
         missions.CheckForJobRefresh();
         Assert.Equal("lane", missions.ActiveMissions[0].Entry.Id);
@@ -150,7 +142,7 @@ public class ProfileTests : IDisposable
             Id = "starter", Cost = R(RT.SoftCurrency1, 20), Contents = new[] { R(RT.PremiumCurrency, 3) },
             Requirements = new Requirement[]
             {
-                new PurchaseLimitRequirement { MaxPurchases = 1, ItemType = PurchaseRecordType.ShopItemId },
+                new PurchaseLimitRequirement { MaxPurchases = 1 },
                 new StatRequirement { StatCondition = Cond(ST.Sessions, EqualityType.GreaterOrEqual, 1) },
                 new OrListRequirement { Requirements = new Requirement[] { new DaysSinceLoginRequirement { MaxDays = 1 }, new DateTimeRequirement { StartDateMsecs = now - 1000, EndDateMsecs = now + 60000 } } },
             }

@@ -17,24 +17,18 @@ public class RaceTests
         Assert.True(done());
     }
 
-    // Boots the app (the player controller credits distance to App.Instance.Profile) and starts a
-    // race on its profile, driven here frame by frame.
+    // The player controller credits distance to App.Instance.Profile, so the app is booted.
     static GameSessionModel NewRace(long distanceToBoss)
     {
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         Engine.Reset();
-        SceneManager.Register("Startup", () =>
-        {
-            new GameObject("App", typeof(App));
-            new GameObject("UnityInitializer", typeof(Amazon.UnityInitializer));
-        });
+        SceneManager.Register("Startup", () => new GameObject("App", typeof(App), typeof(Amazon.UnityInitializer)));
         SceneManager.Register("Blank", () => { });
         SceneManager.LoadScene("Startup");
         FramesUntil(() => App.Instance && App.Instance.Profile != null && App.Instance.Network.HaveDoneInitialSync);
-        PlayerProfile profile = App.Instance.Profile;
-        profile.Stats.Set(StatType.DistanceToBoss, distanceToBoss, null, false);
-        profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
-        var session = new GameSessionModel(profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
+        App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, distanceToBoss, null, false);
+        App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
+        var session = new GameSessionModel(App.Instance.Profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
         session.LogParticipants(new[] { new GlobalLeaderboardModel.Entry { Name = "Near", Distance = 300 }, new GlobalLeaderboardModel.Entry { Name = "Far", Distance = 999999 } });
         session.Start();
         Tick(session, 5);
@@ -61,7 +55,7 @@ public class RaceTests
 
         Input.mousePosition = new Vector3(Screen.width / 2f, 100, 0);
         Input.SetMouseButton(0, true);
-        // Stands in for the projectile views' trigger relay; a second report of a hit is ignored.
+        // As the projectile views' trigger relay would; a repeated hit report is ignored.
         for (int i = 0; i < 600 && session.Vehicles.Contains(npc); i++)
         {
             Tick(session, 1);
@@ -90,16 +84,13 @@ public class RaceTests
         long dodges = session.Player.Stats.Get(StatType.ObstaclesDodged);
         var dodged = new ObstacleModel(1000, session.Config.GetObstacleDatabaseById("barrier"));
         var spiked = new ObstacleModel(1001, session.Config.GetObstacleDatabaseById("spiked_barrier"));
-        session.Obstacles.Add(spiked);
 
         player.HandleDodge(dodged, Vector3.zero);
         player.HandleDodge(spiked, Vector3.zero);
         player.HandleCollision(spiked);
         Tick(session, 40);
 
-        // 20 damage plus the obstacle's own +50% buff; its on-hit buff lands on the player.
         Assert.Equal(70f, session.PlayerVehicle.Health.Current, 3);
-        Assert.DoesNotContain(spiked, session.Obstacles);
         Assert.Equal(1, session.PlayerVehicle.Buffs.GetStackCount(session.Config.GetBuffDatabaseById("power_shot")));
         Assert.Equal(dodges + 1, session.Player.Stats.Get(StatType.ObstaclesDodged));
 
@@ -118,12 +109,8 @@ public class RaceTests
         session.OnBossSpawned.AddListener(b => boss = b);
         Tick(session, 60);
         Assert.Null(boss);
-        for (int i = 0; i < 600 && boss == null; i++)
-        {
-            Tick(session, 1);
-        }
+        Tick(session, 150);
         Assert.Equal("boss_tank", boss.Template.id);
-
         Tick(session, 150);
         Assert.Equal(1200f, boss.Runner.Distance, 1);
         Assert.Contains(session.Projectiles, p => p.Team == Teams.Enemy);

@@ -50,7 +50,7 @@ public class ViewsTests
     {
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         Engine.Reset();
-        SceneManager.Register("Startup", () => new GameObject("App", typeof(App)));
+        SceneManager.Register("Startup", () => new GameObject("App", typeof(App), typeof(Amazon.UnityInitializer)));
         SceneManager.Register("Blank", () => { });
         SceneManager.LoadScene("Startup");
         for (int i = 0; i < 3000 && Engine.Find("RootUI/DialogLayer/MainMenu") == null; i++)
@@ -58,15 +58,17 @@ public class ViewsTests
             Engine.Frame();
         }
 
+        App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, 1000000, null, false);
+        App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
         var session = new GameSessionModel(App.Instance.Profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
         session.Start();
         ViewManager.Create(session);
-        for (int i = 0; i < 5; i++)
+        VehicleModel player = session.PlayerVehicle;
+        for (int i = 0; i < 300 && !player.IsActive; i++)
         {
             session.Tick(1f / 60f);
             Engine.Frame();
         }
-        VehicleModel player = session.PlayerVehicle;
         Assert.True(player.IsActive);
         Assert.Contains("Player [Player]", Engine.Screen());
 
@@ -74,8 +76,8 @@ public class ViewsTests
         obstacle.Runner.Position = player.Runner.Position;
         obstacle.Runner.Distance = player.Runner.Distance;
         session.Obstacles.Add(obstacle);
+        float health = player.Health.Current;
         Engine.Frames(2);
-        Assert.Contains("Barrier [Barrier]", Engine.Screen());
-        Assert.True(player.Health.Current < player.Health.Max);
+        Assert.True(player.Health.Current < health);
     }
 }

@@ -5,38 +5,19 @@ namespace com.torvinex.servertime
 {
     public class BasicServerTime : ServerTime
     {
-        static long Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-
-        public override long GetCurrentTimeLongMs()
-        {
-            return Now + OffsetMs;
-        }
-
-        public override void SetServerTimeMs(long serverNowMs)
-        {
-            OffsetMs = serverNowMs - Now;
-        }
+        protected override long ReferenceMs() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
     }
 
-    // Immune to device clock changes: the last server time plus a monotonic stopwatch.
+    // A monotonic stopwatch, immune to device clock changes, runs from the last server time.
     public class MonotonicServerTime : ServerTime
     {
         readonly Stopwatch watch = Stopwatch.StartNew();
 
         public MonotonicServerTime()
         {
-            OffsetMs = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            SetServerTimeMs(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
         }
 
-        public override long GetCurrentTimeLongMs()
-        {
-            return OffsetMs + watch.ElapsedMilliseconds;
-        }
-
-        public override void SetServerTimeMs(long serverNowMs)
-        {
-            OffsetMs = serverNowMs;
-            watch.Restart();
-        }
+        protected override long ReferenceMs() => watch.ElapsedMilliseconds;
     }
 }

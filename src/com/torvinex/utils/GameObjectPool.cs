@@ -3,8 +3,7 @@ using UnityEngine;
 
 namespace com.torvinex.utils
 {
-    // Reuses instances per prefab; released ones sleep inactive under the root. Without a root the
-    // pool makes its own, which survives scene loads.
+    // Released instances sleep inactive under the root (without one, its own, kept across scenes).
     public class GameObjectPool
     {
         private readonly Dictionary<GameObject, Stack<PooledGameObject>> sleeping = new Dictionary<GameObject, Stack<PooledGameObject>>();

@@ -1,9 +1,7 @@
-
 namespace com.torvinex.pangolin.config
 {
 	public class BossObstacleItem : raksha.RakshaItem
     {
-
         public BossObstacleItem()
         {
         }

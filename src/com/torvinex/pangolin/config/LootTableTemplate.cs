@@ -1,4 +1,3 @@
-
 namespace com.torvinex.pangolin.config
 {
 	public class LootTableTemplate : raksha.RakshaItem
