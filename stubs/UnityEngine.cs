@@ -357,11 +357,19 @@ public static class Engine
         foreach (var b in Behaviours()) if (b.live && b.started) Call(b, message, args);
     }
 
+    // "Name[i]" picks the i-th (from 0) of same-named siblings.
     public static GameObject Find(string path)
     {
-        var p = path.Split('/', 2);
-        var root = roots.FirstOrDefault(g => g.objName == p[0]);
-        return p.Length == 1 || root == null ? root : root.transform.Find(p[1])?.go;
+        IEnumerable<GameObject> level = roots;
+        GameObject g = null;
+        foreach (var part in path.Split('/'))
+        {
+            int b = part.IndexOf('['), i = b < 0 ? 0 : int.Parse(part[(b + 1)..^1]);
+            string name = b < 0 ? part : part[..b];
+            if ((g = level.Where(c => c.objName == name).ElementAtOrDefault(i)) == null) return null;
+            level = g.transform.children.Select(c => c.go);
+        }
+        return g;
     }
 
     // The renderer's stand-in: active objects with their texts, sprites and values.

@@ -72,11 +72,10 @@ public class GameSessionModel
         }
 
         ActiveVehicle = AddVehicle(PlayerVehicle, new PlayerVehicleController(playerInput));
-        foreach (PlayerBuffTemplate buff in buffs ?? new PlayerBuffTemplate[0])
-        {
-            PlayerVehicle.Buffs.AddBuff(buff.buff);
-        }
+        startBuffs = buffs ?? new PlayerBuffTemplate[0];
     }
+
+    private readonly PlayerBuffTemplate[] startBuffs;
 
     public GameState State { get; private set; }
     public VehicleModel ActiveVehicle { get; private set; }
@@ -99,8 +98,13 @@ public class GameSessionModel
         participants.RemoveAll(e => e.Name == Player.Name || e.Distance <= 0);
     }
 
+    // The race buffs start with play, once the views listen for them.
     public void Start()
     {
+        foreach (PlayerBuffTemplate buff in startBuffs)
+        {
+            PlayerVehicle.Buffs.AddBuff(buff.buff);
+        }
         SetState(GameState.Playing);
     }
 
