@@ -1,0 +1,109 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.torvinex.pangolin.config;
+using com.torvinex.sharedlang;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class RaceHudTests
+{
+    static int FramesUntil(Func<bool> done)
+    {
+        int i = 0;
+        for (; i < 3000 && !done(); i++)
+        {
+            Engine.Frame();
+        }
+        Assert.True(done());
+        return i;
+    }
+
+    static bool AtMenu() => Engine.Find("RootUI/DialogLayer/MainMenu") != null;
+
+    static PlayerProfile Boot()
+    {
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        Engine.Reset();
+        SceneManager.Register("Startup", () => new GameObject("App", typeof(App), typeof(Amazon.UnityInitializer)));
+        SceneManager.Register("Blank", () => { });
+        SceneManager.LoadScene("Startup");
+        FramesUntil(AtMenu);
+        App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, 1000000, null, false);
+        App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
+        return App.Instance.Profile;
+    }
+
+    static GameRunner StartRace()
+    {
+        App.Instance.StartNewGame();
+        GameRunner runner = null;
+        FramesUntil(() => (runner = UnityEngine.Object.FindObjectOfType<GameRunner>()) && runner.Session != null && runner.Session.State == GameSessionModel.GameState.Playing);
+        return runner;
+    }
+
+    [Fact]
+    public void ResultsCountTheProfilesXpAndATapCompletesTheRunningStep()
+    {
+        PlayerProfile profile = Boot();
+        int xp = profile.Resources.Get(ResourceType.Xp);
+        GameSessionModel session = StartRace().Session;
+        Engine.Frames(60);
+        session.Score += 1000;
+        session.SessionResources.Add(ResourceType.SoftCurrency1, 500);
+        session.PlayerVehicle.Health.TakeDamage(1000, new DamageSource(), true);
+
+        ExperienceResults results = null;
+        FramesUntil(() => (results = UnityEngine.Object.FindObjectOfType<ExperienceResults>()) && results.IsActive);
+        Assert.Equal("1", results.XPLevel.text);
+        string level = null, amount = null;
+        results.OnResultsComplete.AddListener(() => { level = results.XPLevel.text; amount = results.XPAmount.text; });
+
+        string soft = session.SessionResources.Get(ResourceType.SoftCurrency1).ToString();
+        FramesUntil(() => results.SoftCurrency1Label.text != "0");
+        Assert.NotEqual(soft, results.SoftCurrency1Label.text);
+        Input.SetMouseButton(0, true);
+        Engine.Frame();
+        Input.SetMouseButton(0, false);
+        Assert.Equal(soft, results.SoftCurrency1Label.text);
+
+        bool shown = false;
+        FramesUntil(() => (shown |= results && results.RewardEffects.Label.text.EndsWith(" Xp") && results.RewardEffects.Label.gameObject.activeInHierarchy) && !App.Instance.IsGameActive && AtMenu());
+        int now = profile.Resources.Get(ResourceType.Xp), lv = profile.Resources.Level;
+        int from = profile.Resources.GetLevel(lv).XpRequired, to = profile.Resources.GetLevel(lv + 1).XpRequired;
+        Assert.True(lv >= 2 && now >= xp + 100);
+        Assert.Equal(lv.ToString(), level);
+        Assert.Equal((now - from) + "/" + (to - from), amount);
+    }
+
+    [Fact]
+    public void PaletteShowsSortedBoostsAfterItsDelayTogglesAndSelectsOnGrant()
+    {
+        PlayerProfile profile = Boot();
+        GameConfig config = GameConfigHandler.Instance.Data;
+        config.RaceBoostTemplates = config.RaceBoostTemplates.OrderByDescending(b => b.order).Append(new RaceBoostTemplate { id = "off", order = 0 }).ToArray();
+        RaceBoostTemplate[] boosts = config.RaceBoostTemplates.Where(b => b.enabled).OrderBy(b => b.order).ToArray();
+        profile.Resources.Add(boosts[0].quantityCurrency, 1);
+        StartRace();
+        Transform palette = Engine.Find("RaceHUD/Boosts").transform;
+        FramesUntil(() => palette.childCount > 0 && !App.Instance.RootUI.Transitions.Transitioning);
+        Assert.Equal(boosts.Select(b => Lang.Tran(b.name)), Enumerable.Range(0, palette.childCount).Select(i => palette.GetChild(i).Find("Name").GetComponent<Text>().text));
+
+        GameObject use = palette.GetChild(0).Find("Use").gameObject;
+        Assert.InRange(FramesUntil(() => use.activeInHierarchy), 28, 32);
+        Assert.False(palette.GetChild(1).Find("Use").gameObject.activeInHierarchy);
+
+        use.GetComponent<Button>().onClick.Invoke();
+        Assert.True(profile.RaceBoosts.IsSelected(boosts[0]));
+        use.GetComponent<Button>().onClick.Invoke();
+        Assert.False(profile.RaceBoosts.IsSelected(boosts[0]));
+
+        Engine.Frames(30);
+        profile.Resources.Add(boosts[1].quantityCurrency, 2);
+        Engine.Frame();
+        Assert.True(profile.RaceBoosts.IsSelected(boosts[1]));
+        Assert.Equal("2", palette.GetChild(1).Find("Have/Count").GetComponent<Text>().text);
+    }
+}
