@@ -98,14 +98,23 @@ public class GameSessionModel
         participants.RemoveAll(e => e.Name == Player.Name || e.Distance <= 0);
     }
 
-    // The race buffs start with play, once the views listen for them.
     public void Start()
     {
-        foreach (PlayerBuffTemplate buff in startBuffs)
-        {
-            PlayerVehicle.Buffs.AddBuff(buff.buff);
-        }
+        PlayerVehicle.OnActiveChanged.AddListener(StartBuffs);
         SetState(GameState.Playing);
+    }
+
+    // The race buffs start when the player's vehicle does, so its view shows them.
+    private void StartBuffs(bool active)
+    {
+        if (active)
+        {
+            PlayerVehicle.OnActiveChanged.RemoveListener(StartBuffs);
+            foreach (PlayerBuffTemplate buff in startBuffs)
+            {
+                PlayerVehicle.Buffs.AddBuff(buff.buff);
+            }
+        }
     }
 
     // The world scrolls at the active vehicle's speed, even while it is not active yet.
