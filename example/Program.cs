@@ -16,8 +16,6 @@ static class Program
         Application.persistentDataPath = System.IO.Path.GetFullPath(Env("PANGOLIN_DATA", "playerdata"));
         Application.platform = Enum.Parse<RuntimePlatform>(Env("PANGOLIN_PLATFORM", "Android"));
         SystemInfo.deviceModel = Env("PANGOLIN_DEVICE", SystemInfo.deviceModel);
-        Screen.SetResolution(1080, 1920, true);
-        Screen.dpi = 420;
         SceneManager.Register("Startup", () =>
         {
             new GameObject("App", typeof(App));
@@ -65,11 +63,7 @@ static class Program
                 break;
             case "slider": At<Slider>(a[1]).value = F(a[2]); break;
             case "toggle": At<Toggle>(a[1]).isOn = a[2] == "on"; break;
-            case "input":
-                var f = At<InputField>(a[1]);
-                f.text = a.Length > 2 ? a[2] : "";
-                f.onEndEdit.Invoke(f.text);
-                break;
+            case "input": At<InputField>(a[1]).text = a.Length > 2 ? a[2] : ""; break;
             case "deeplink": AttributionStub.AttributionSdk.Deliver(a[1]); break;
             case "pause": Engine.Send("OnApplicationPause", true); break;
             case "resume": Engine.Send("OnApplicationPause", false); break;

@@ -3,9 +3,7 @@ namespace AdsStub
 {
     public static class AdsSdk
     {
-        public static bool IsInitialized;
-
-        public static void Initialize(string gameId) => IsInitialized = true;
+        public static void Initialize(string gameId) { }
 
         public static bool Load(string placementId) => false;
     }

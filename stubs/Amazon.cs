@@ -3,13 +3,12 @@ namespace Amazon
 {
     public class RegionEndpoint
     {
-        public static readonly RegionEndpoint USEast1 = new RegionEndpoint { SystemName = "us-east-1" };
-        public string SystemName { get; private set; }
+        public static readonly RegionEndpoint USEast1 = new RegionEndpoint();
     }
 
     public static class AWSConfigs
     {
-        public enum HttpClientOption { UnityWWW, UnityWebRequest }
+        public enum HttpClientOption { UnityWebRequest }
 
         public static HttpClientOption HttpClient;
     }
@@ -21,6 +20,7 @@ namespace Amazon
     }
 }
 
+// Only so that App.cs's using of this namespace resolves.
 namespace Amazon.Runtime
 {
     public abstract class AWSCredentials

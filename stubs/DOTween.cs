@@ -15,7 +15,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad }
+    public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
 
     public abstract class Tween
     {
@@ -62,15 +62,12 @@ namespace DG.Tweening
 
         internal virtual void Finish(bool withCallbacks) => Goto(delay + duration, true);
 
-        public void Kill(bool complete = false)
-        {
-            if (complete) Complete();
-            killed = true;
-        }
+        public void Kill() => killed = true;
     }
 
     public abstract class Tweener : Tween
     {
+        internal abstract void Reverse();
     }
 
     sealed class TweenerCore<T> : Tweener
@@ -87,7 +84,7 @@ namespace DG.Tweening
         }
 
         // From(): the end value becomes the start, the current value the end, and the target jumps to the start.
-        internal void Reverse()
+        internal override void Reverse()
         {
             (from, to, fromSet) = (to, getter(), true);
             setter(from);
@@ -160,9 +157,7 @@ namespace DG.Tweening
 
         public static Tweener From(this Tweener t)
         {
-            (t as TweenerCore<float>)?.Reverse();
-            (t as TweenerCore<Color>)?.Reverse();
-            (t as TweenerCore<Vector3>)?.Reverse();
+            t.Reverse();
             return t;
         }
     }

@@ -28,13 +28,11 @@ public class Sprite : Object
 public class TextAsset : Object
 {
     public byte[] bytes { get; internal set; }
-    public string text => System.Text.Encoding.UTF8.GetString(bytes);
 }
 
 public class Material : Object
 {
-    internal readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-    public void SetTexture(string name, Texture value) => textures[name] = value;
+    public void SetTexture(string name, Texture value) { }
 }
 
 public class SpriteRenderer : Component

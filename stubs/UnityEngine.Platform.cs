@@ -10,7 +10,7 @@ public enum RuntimePlatform { Android, IPhonePlayer }
 
 public enum ScreenOrientation { Portrait = 1 }
 
-public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+public enum KeyCode { Escape = 27 }
 
 public static class Application
 {
@@ -18,13 +18,8 @@ public static class Application
     public static RuntimePlatform platform;
     public static bool isEditor => false;
     public static int targetFrameRate = -1;
-    public static string LastOpenedURL;
 
-    public static void OpenURL(string url)
-    {
-        LastOpenedURL = url;
-        Console.WriteLine("OpenURL: " + url);
-    }
+    public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 }
 
 public static class Screen
@@ -103,9 +98,9 @@ public static class PlayerPrefs
     }
 
     public static bool HasKey(string key) => Data.ContainsKey(key);
-    public static string GetString(string key, string defaultValue = "") => Data.GetValueOrDefault(key) as string ?? defaultValue;
-    public static int GetInt(string key, int defaultValue = 0) => Data.GetValueOrDefault(key) is long l ? (int)l : defaultValue;
-    public static float GetFloat(string key, float defaultValue = 0) => Data.GetValueOrDefault(key) is double d ? (float)d : defaultValue;
+    public static string GetString(string key, string defaultValue) => Data.GetValueOrDefault(key) as string ?? defaultValue;
+    public static int GetInt(string key, int defaultValue) => Data.GetValueOrDefault(key) is long l ? (int)l : defaultValue;
+    public static float GetFloat(string key, float defaultValue) => Data.GetValueOrDefault(key) is double d ? (float)d : defaultValue;
     public static void SetString(string key, string value) => Set(key, value);
     public static void SetInt(string key, int value) => Set(key, (long)value);
     public static void SetFloat(string key, float value) => Set(key, (double)value);

@@ -7,7 +7,6 @@ using UnityEngine.Events;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     // A listener saved in a prefab: a method (public or private) of a behaviour, given the event's value if it takes one.
     [Serializable]
@@ -36,7 +35,6 @@ namespace UnityEngine.Events
     {
         UnityAction listeners;
         public void AddListener(UnityAction call) => listeners += call;
-        public void RemoveListener(UnityAction call) => listeners -= call;
 
         public void Invoke()
         {
@@ -45,18 +43,11 @@ namespace UnityEngine.Events
         }
     }
 
+    // Only prefab-saved listeners: no code adds any.
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        UnityAction<T0> listeners;
-        public void AddListener(UnityAction<T0> call) => listeners += call;
-        public void RemoveListener(UnityAction<T0> call) => listeners -= call;
-
-        public void Invoke(T0 arg0)
-        {
-            calls.ToList().ForEach(c => c.Invoke(arg0));
-            listeners?.Invoke(arg0);
-        }
+        public void Invoke(T0 arg0) => calls.ToList().ForEach(c => c.Invoke(arg0));
     }
 }
 
@@ -87,7 +78,7 @@ namespace UnityEngine.UI
         public UnityEvent onClick = new UnityEvent();
     }
 
-    // Setting value/isOn/text fires onValueChanged when it changes, as in Unity.
+    // Setting value/isOn fires onValueChanged when it changes, as in Unity.
     public class Slider : MonoBehaviour
     {
         [SerializeField] float m_Value;
@@ -121,17 +112,11 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         public int characterLimit;
-        public UnityEvent<string> onValueChanged = new UnityEvent<string>(), onEndEdit = new UnityEvent<string>();
 
         public string text
         {
             get => m_Text;
-            set
-            {
-                value ??= "";
-                if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
-                if (m_Text != value) onValueChanged.Invoke(m_Text = value);
-            }
+            set => m_Text = characterLimit > 0 && value?.Length > characterLimit ? value.Substring(0, characterLimit) : value ?? "";
         }
     }
 }

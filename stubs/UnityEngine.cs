@@ -46,7 +46,7 @@ public class GameObject : Object
     public bool activeSelf => active;
     public bool activeInHierarchy => !template && !destroyed && active && (transform.parentT == null || transform.parentT.go.activeInHierarchy);
 
-    public GameObject(string name = "New Game Object", params Type[] components)
+    public GameObject(string name, params Type[] components)
     {
         objName = name;
         template = Engine.building > 0;
@@ -79,16 +79,8 @@ public class GameObject : Object
 
     internal Component Comp(Type t) => comps.FirstOrDefault(t.IsInstanceOfType);
     public T GetComponent<T>() => comps.OfType<T>().FirstOrDefault();
-    public T[] GetComponents<T>() => comps.OfType<T>().ToArray();
-    public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+    public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Tree(includeInactive).SelectMany(g => g.comps.OfType<T>()).ToArray();
-
-    public T GetComponentInParent<T>()
-    {
-        for (var t = transform; t != null; t = t.parentT)
-            if (t.go.GetComponent<T>() is T x) return x;
-        return default;
-    }
 
     internal IEnumerable<GameObject> Tree(bool all) =>
         all || active ? transform.children.ToArray().SelectMany(c => c.go.Tree(all)).Prepend(this) : Enumerable.Empty<GameObject>();
@@ -100,10 +92,15 @@ public class Component : Object
     public GameObject gameObject => go;
     public Transform transform => go.transform;
     public T GetComponent<T>() => go.GetComponent<T>();
-    public T[] GetComponents<T>() => go.GetComponents<T>();
-    public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-    public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-    public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+    public T[] GetComponents<T>() => go.comps.OfType<T>().ToArray();
+    public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+
+    public T GetComponentInParent<T>()
+    {
+        for (var t = transform; t != null; t = t.parentT)
+            if (t.go.GetComponent<T>() is T x) return x;
+        return default;
+    }
 }
 
 // Positions and scales compose down the tree; rotations are Euler angles that add up.
@@ -114,7 +111,7 @@ public class Transform : Component
     internal Vector3 lp, ls = new Vector3(1, 1, 1);
     internal Quaternion lr;
 
-    public Transform parent { get => parentT; set => SetParent(value); }
+    public Transform parent => parentT;
     public Transform root => parentT == null ? this : parentT.root;
     public int childCount => children.Count;
     public Transform GetChild(int index) => children[index];
@@ -128,8 +125,6 @@ public class Transform : Component
             if ((t = t.children.FirstOrDefault(c => c.go.objName == part)) == null) return null;
         return t;
     }
-
-    public void SetParent(Transform p) => SetParent(p, true);
 
     public void SetParent(Transform p, bool worldPositionStays)
     {
@@ -205,11 +200,7 @@ public class MonoBehaviour : Behaviour
     public void StopAllCoroutines() { foreach (var c in routines.ToArray()) c.Stop(); }
 }
 
-public class YieldInstruction
-{
-}
-
-public sealed class Coroutine : YieldInstruction
+public sealed class Coroutine
 {
     internal MonoBehaviour owner;
     internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -247,30 +238,23 @@ public sealed class Coroutine : YieldInstruction
             {
                 case IEnumerator e: stack.Push(e); break;
                 case Coroutine c: waitFor = c; break;
-                case WaitForSeconds w: stack.Push(w.Run()); break;
+                case WaitForSecondsRealtime w: stack.Push(w.Run()); break;
                 default: return;
             }
         }
     }
 }
 
-public class WaitForSeconds : YieldInstruction
+public sealed class WaitForSecondsRealtime
 {
     readonly float seconds;
-    internal bool real;
-    public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    public WaitForSecondsRealtime(float time) { seconds = time; }
 
     internal IEnumerator Run()
     {
-        Func<float> now = () => real ? Time.realtimeSinceStartup : Time.time;
-        float end = now() + seconds;
-        while (now() < end) yield return null;
+        float end = Time.realtimeSinceStartup + seconds;
+        while (Time.realtimeSinceStartup < end) yield return null;
     }
-}
-
-public sealed class WaitForSecondsRealtime : WaitForSeconds
-{
-    public WaitForSecondsRealtime(float time) : base(time) { real = true; }
 }
 
 [AttributeUsage(AttributeTargets.Field)]
@@ -281,8 +265,7 @@ public sealed class SerializeField : Attribute
 [AttributeUsage(AttributeTargets.Field)]
 public sealed class HeaderAttribute : Attribute
 {
-    public readonly string header;
-    public HeaderAttribute(string header) { this.header = header; }
+    public HeaderAttribute(string header) { }
 }
 
 [AttributeUsage(AttributeTargets.Class)]
@@ -348,7 +331,6 @@ public static class Engine
         Time.time = Time.realtimeSinceStartup = Time.frameCount = 0;
         Time.timeScale = 1;
         Application.platform = RuntimePlatform.Android;
-        Application.LastOpenedURL = null;
     }
 
     // Sends a message to every live behaviour (as the engine does for OnApplicationPause/OnApplicationQuit).

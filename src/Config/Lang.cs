@@ -8,17 +8,12 @@ public static class Lang
     // Two-letter codes in LanguageType order.
     private static readonly string[] Codes = { "en", "fr", "de", "es", "it", "pt", "ja" };
 
-    // DeviceSettings.Language: a LanguageType name or a culture name such as "fr" or "fr-FR".
+    // DeviceSettings.Language is the culture's two-letter code; one not listed reads as English.
     public static LanguageType CurrentLanguage
     {
         get
         {
-            string language = DeviceSettings.Language ?? string.Empty;
-            if (Enum.TryParse(language, true, out LanguageType named) && Enum.IsDefined(named))
-            {
-                return named;
-            }
-            int index = Array.IndexOf(Codes, language.Split('-')[0].ToLowerInvariant());
+            int index = Array.IndexOf(Codes, DeviceSettings.Language);
             return index >= 0 ? (LanguageType)index : LanguageType.English;
         }
     }

@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 public class PlayerShop : PlayerProfilePart
 {
-    // The shop items the player may see now, checked about once a (game) second; replaced only when the set changes.
+    // The shop items the player may see now, checked about once a second; replaced only when the set changes.
     [JsonIgnore] public List<ShopItemTemplate> Available = new List<ShopItemTemplate>();
     float nextCheck;
 

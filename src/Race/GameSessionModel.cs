@@ -48,6 +48,7 @@ public class GameSessionModel
     public long Score;
 
     private readonly Stack<ProjectileModel> projectilePool = new Stack<ProjectileModel>();
+    private readonly PlayerBuffTemplate[] startBuffs;
     private readonly List<(IDodgeable other, StatType stat, float at)> pendingDodges = new List<(IDodgeable, StatType, float)>();
     private List<GlobalLeaderboardModel.Entry> participants = new List<GlobalLeaderboardModel.Entry>();
     private float stageCompleteUntil;
@@ -74,8 +75,6 @@ public class GameSessionModel
         ActiveVehicle = AddVehicle(PlayerVehicle, new PlayerVehicleController(playerInput));
         startBuffs = buffs ?? new PlayerBuffTemplate[0];
     }
-
-    private readonly PlayerBuffTemplate[] startBuffs;
 
     public GameState State { get; private set; }
     public VehicleModel ActiveVehicle { get; private set; }

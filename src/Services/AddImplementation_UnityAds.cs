@@ -4,14 +4,11 @@ using UnityEngine;
 
 public interface IAds
 {
-    bool IsReady { get; }
     void Init(IPangolinCoroutineRunner runner);
 }
 
 public class AddImplementation_UnityAds : IAds
 {
-    public bool IsReady { get; private set; }
-
     public void Init(IPangolinCoroutineRunner runner)
     {
         AdsSdk.Initialize("pangolin");
@@ -21,7 +18,7 @@ public class AddImplementation_UnityAds : IAds
     // Asks for a video every 30 seconds until one fills.
     IEnumerator Load()
     {
-        while (!(IsReady = AdsSdk.Load("rewardedVideo")))
+        while (!AdsSdk.Load("rewardedVideo"))
         {
             yield return new WaitForSecondsRealtime(30f);
         }

@@ -60,7 +60,7 @@ public class NetworkManager
             profileUtil.LoadFromDisk();
         }
         Account account = GameServer.Login(profileUtil.Profile.LocalClide, profileUtil.Profile.ServerClide);
-        ServerTime.Instance?.SetServerTimeMs(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+        ServerTime.Instance.SetServerTimeMs(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
         // A dev login takes the account's profile as the server keeps it.
         if (mode == LoginStartMode.DevLogin && account.Profile != null)
         {

@@ -9,14 +9,13 @@ public class RewardEffects : MonoBehaviour
     public class RewardEffectParameters
     {
         public ResourceType Type;
-        public int Amount, StartAmount;
+        public int Amount;
         public float Delay, Duration, Start;
 
         public RewardEffectParameters(ResourceType type, int amount, int startAmount, float delay, float duration)
         {
             Type = type;
             Amount = amount;
-            StartAmount = startAmount;
             Delay = delay;
             Duration = duration;
         }

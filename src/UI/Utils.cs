@@ -38,16 +38,10 @@ public static class UnityStringUtils
     }
 }
 
-// Marks a string field as the id of an ItemType item in the Config root.
+// Marks a string field as the id of an itemType item in the config root; nothing reads it at run time.
 public class UnityReferenceAttribute : Attribute
 {
-    public readonly Type Config, ItemType;
-    public readonly string Filter;
-
     public UnityReferenceAttribute(Type config, Type itemType, string filter)
     {
-        Config = config;
-        ItemType = itemType;
-        Filter = filter;
     }
 }

@@ -1,23 +1,15 @@
-using System;
 using System.IO;
 using System.Linq;
 using com.torvinex.pangolin.config;
 using GameServerStub;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class MenuTests
 {
     const string O = "OptionsDialog/";
-
-    static void FramesUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 3000 && !done(); i++)
-            Engine.Frame();
-        Assert.True(done(), Engine.Screen());
-    }
 
     static GameObject Find(string path) => Engine.Find("RootUI/DialogLayer/" + path);
 
@@ -35,11 +27,7 @@ public class MenuTests
     // (Re)starts the app; a new player names themself and closes the news first.
     static void Boot(string dataPath)
     {
-        Application.persistentDataPath = dataPath;
-        Engine.Reset();
-        SceneManager.Register("Startup", () => new GameObject("App", typeof(App), typeof(Amazon.UnityInitializer)));
-        SceneManager.Register("Blank", () => { });
-        SceneManager.LoadScene("Startup");
+        TestGame.Start(dataPath);
         FramesUntil(() => Find("MainMenu") && App.Instance.Network.HaveDoneInitialSync);
         Engine.Frames(120);
         if (Find("NameChange"))

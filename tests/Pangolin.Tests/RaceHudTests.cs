@@ -1,35 +1,18 @@
-using System;
-using System.IO;
 using System.Linq;
 using com.torvinex.pangolin.config;
 using com.torvinex.sharedlang;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class RaceHudTests
 {
-    static int FramesUntil(Func<bool> done)
-    {
-        int i = 0;
-        for (; i < 3000 && !done(); i++)
-        {
-            Engine.Frame();
-        }
-        Assert.True(done());
-        return i;
-    }
-
     static bool AtMenu() => Engine.Find("RootUI/DialogLayer/MainMenu") != null;
 
     static PlayerProfile Boot()
     {
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        Engine.Reset();
-        SceneManager.Register("Startup", () => new GameObject("App", typeof(App), typeof(Amazon.UnityInitializer)));
-        SceneManager.Register("Blank", () => { });
-        SceneManager.LoadScene("Startup");
+        TestGame.Start();
         FramesUntil(AtMenu);
         App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, 1000000, null, false);
         App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);

@@ -1,30 +1,16 @@
 using System;
-using System.IO;
 using com.torvinex.pangolin.config;
 using com.torvinex.pangolin.model;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 public class RaceTests
 {
-    static void FramesUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 3000 && !done(); i++)
-        {
-            Engine.Frame();
-        }
-        Assert.True(done());
-    }
-
     // The player controller credits distance to App.Instance.Profile, so the app is booted.
     static GameSessionModel NewRace(long distanceToBoss)
     {
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        Engine.Reset();
-        SceneManager.Register("Startup", () => new GameObject("App", typeof(App), typeof(Amazon.UnityInitializer)));
-        SceneManager.Register("Blank", () => { });
-        SceneManager.LoadScene("Startup");
+        TestGame.Start();
         FramesUntil(() => App.Instance && App.Instance.Profile != null && App.Instance.Network.HaveDoneInitialSync);
         App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, distanceToBoss, null, false);
         App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using com.torvinex.pangolin.config;
 using com.torvinex.unityui;
@@ -6,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class UITests
 {
@@ -14,13 +14,6 @@ public class UITests
         Input.SetKey(key, true);
         Engine.Frame();
         Input.SetKey(key, false);
-    }
-
-    static void FramesUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 3000 && !done(); i++)
-            Engine.Frame();
-        Assert.True(done());
     }
 
     static void Click(string path) => Engine.Find("RootUI/DialogLayer/" + path).GetComponent<Button>().onClick.Invoke();

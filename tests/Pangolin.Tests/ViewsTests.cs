@@ -1,8 +1,6 @@
-using System.IO;
 using com.torvinex.pangolin.config;
 using com.torvinex.utils;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ViewsTests
@@ -48,15 +46,8 @@ public class ViewsTests
     [Fact]
     public void ObstacleOverlappingThePlayerReachesItsController()
     {
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        Engine.Reset();
-        SceneManager.Register("Startup", () => new GameObject("App", typeof(App), typeof(Amazon.UnityInitializer)));
-        SceneManager.Register("Blank", () => { });
-        SceneManager.LoadScene("Startup");
-        for (int i = 0; i < 3000 && Engine.Find("RootUI/DialogLayer/MainMenu") == null; i++)
-        {
-            Engine.Frame();
-        }
+        TestGame.Start();
+        TestGame.FramesUntil(() => Engine.Find("RootUI/DialogLayer/MainMenu"));
 
         App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, 1000000, null, false);
         App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 
 namespace com.torvinex.util
 {
@@ -8,12 +9,8 @@ namespace com.torvinex.util
     {
         public static Dictionary<string, string> ParseQueryString(this Uri uri)
         {
-            var result = new Dictionary<string, string>();
-            foreach (string[] pair in uri.Query.TrimStart('?').Split('&', StringSplitOptions.RemoveEmptyEntries).Select(p => p.Split('=', 2)))
-            {
-                result[Uri.UnescapeDataString(pair[0])] = pair.Length > 1 ? Uri.UnescapeDataString(pair[1].Replace('+', ' ')) : string.Empty;
-            }
-            return result;
+            var query = HttpUtility.ParseQueryString(uri.Query);
+            return query.AllKeys.Where(k => k != null).ToDictionary(k => k, k => query[k]);
         }
     }
 }

@@ -3,7 +3,7 @@ using com.torvinex.pangolin.config;
 
 namespace com.torvinex.pangolin.iap
 {
-    // Lists Profile.Shop.Available (the items whose requirements pass), kept current while open.
+    // Lists Profile.Shop.Available (the items whose requirements pass; App.Update keeps it current).
     public class ShopMenu : BaseDialog
     {
         public ShopItemList ItemList;
@@ -25,23 +25,13 @@ namespace com.torvinex.pangolin.iap
             trafficSource = source;
         }
 
-        protected override void Start()
-        {
-            base.Start();
-            App.Instance.Profile.Shop.CheckShopUpdate();
-        }
-
         void LateUpdate()
         {
             PlayerShop shop = App.Instance.Profile.Shop;
             if (shown != shop.Available)
             {
                 shown = shop.Available;
-                ItemList.Populate(shown, item =>
-                {
-                    shop.TryPurchase(item);
-                    shop.CheckShopUpdate();
-                });
+                ItemList.Populate(shown, item => shop.TryPurchase(item));
             }
         }
     }
