@@ -4,7 +4,8 @@ using com.torvinex.unityui;
 using com.torvinex.unityui.effects;
 using UnityEngine;
 
-// The RootUI's full-screen transitions; one that covers the screen drops the open dialogs.
+// The RootUI's full-screen transitions; a trip's transition drops the open dialogs once it covers
+// the screen, a hold of a registered type (account recovery) keeps them.
 public class Transitions
 {
     // A transition moves through these in order; Enabled means none is running.
@@ -55,12 +56,16 @@ public class Transitions
     public SAUITransitionLock Show(string type)
     {
         SAUITransition transition;
-        return ShowPrefab(type != null && types.TryGetValue(type, out transition) ? transition : defaultTransition);
+        if (type != null && types.TryGetValue(type, out transition))
+        {
+            return ShowPrefab(transition, false);
+        }
+        return ShowPrefab(defaultTransition, true);
     }
 
-    public SAUITransitionLock ShowPrefab(SAUITransition prefab)
+    public SAUITransitionLock ShowPrefab(SAUITransition prefab, bool closeDialogs)
     {
-        SAUITransitionLock transitionLock = Object.Instantiate(prefab, layer).Play(dialogs.CloseAll);
+        SAUITransitionLock transitionLock = Object.Instantiate(prefab, layer).Play(closeDialogs ? dialogs.CloseAll : (System.Action)delegate { });
         locks.Add(transitionLock);
         return transitionLock;
     }

@@ -60,7 +60,7 @@ namespace com.torvinex.unityui
 
         public SAUITransitionLock ShowRandomTransition()
         {
-            return randomTransitions.Count > 0 ? Transitions.ShowPrefab(randomTransitions[Random.Range(0, randomTransitions.Count)]) : Transitions.Show(null);
+            return randomTransitions.Count > 0 ? Transitions.ShowPrefab(randomTransitions[Random.Range(0, randomTransitions.Count)], true) : Transitions.Show(null);
         }
 
         // A stack: the last added dialog that still exists is the current one.
