@@ -1,21 +1,28 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using com.torvinex.pangolin.config;
-using com.torvinex.pangolin.model;
+using GameServerStub;
 using UnityEngine;
 using Xunit;
 using static TestGame;
 
 public class RaceTests
 {
-    // The player controller credits distance to App.Instance.Profile, so the app is booted.
+    // The player controller credits distance to App.Instance.Profile, so the app is booted; the
+    // rivals are the server's players.
     static GameSessionModel NewRace(long distanceToBoss)
     {
+        GameServer.DataPath = Directory.CreateTempSubdirectory().FullName;
+        GameServer.Save(new List<Account> { new Account { ServerClide = "SNear", Name = "Near", Distance = 300 }, new Account { ServerClide = "SFar", Name = "Far", Distance = 999999 } });
         TestGame.Start();
         FramesUntil(() => App.Instance && App.Instance.Profile != null && App.Instance.Network.HaveDoneInitialSync);
         App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, distanceToBoss, null, false);
         App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
         var session = new GameSessionModel(App.Instance.Profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
-        session.LogParticipants(new[] { new GlobalLeaderboardModel.Entry { Name = "Near", Distance = 300 }, new GlobalLeaderboardModel.Entry { Name = "Far", Distance = 999999 } });
+        Assert.Equal(new[] { "Near", "Far" }, App.Instance.GlobalLeaderboard.Entries.Select(e => e.Name));
+        session.LogParticipants(App.Instance.GlobalLeaderboard.Entries);
         session.Start();
         Tick(session, 5);
         Assert.True(session.PlayerVehicle.IsActive);

@@ -5,7 +5,7 @@ using GameServerStub;
 
 namespace com.torvinex.pangolin.model
 {
-    // Distance leaderboard: the server's players and generated local racers, shortest first.
+    // Distance leaderboard: the server's players, shortest first.
     public class GlobalLeaderboardModel
     {
         public class Entry
@@ -13,8 +13,6 @@ namespace com.torvinex.pangolin.model
             public string Clide, Name, PortraitSprite;
             public long Distance;
         }
-
-        static readonly string[] LocalNames = { "Rook", "Vex", "Dash", "Nova", "Blitz", "Jinx", "Razor", "Echo" };
 
         public readonly List<Entry> Entries = new List<Entry>();
         readonly IPangolinCoroutineRunner runner;
@@ -53,10 +51,6 @@ namespace com.torvinex.pangolin.model
                 {
                     Entries.Add(new Entry { Clide = account.ServerClide, Name = account.Name, Distance = account.Distance, PortraitSprite = "Portraits/portrait_0" });
                 }
-            }
-            for (int i = 0; i < LocalNames.Length; i++)
-            {
-                Entries.Add(new Entry { Name = LocalNames[i], Distance = (i + 1) * (i + 1) * 500L, PortraitSprite = "Portraits/portrait_" + i % 4 });
             }
             Entries.Sort((a, b) => a.Distance.CompareTo(b.Distance));
         }
