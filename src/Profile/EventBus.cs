@@ -4,16 +4,27 @@ using UnityEngine;
 
 public class EventBus
 {
-    readonly Dictionary<Type, List<(Delegate handler, GameObject owner)>> listeners = new Dictionary<Type, List<(Delegate, GameObject)>>();
-
-    List<(Delegate handler, GameObject owner)> Of<T>()
+    struct Entry
     {
-        return listeners.TryGetValue(typeof(T), out var list) ? list : listeners[typeof(T)] = new List<(Delegate, GameObject)>();
+        public Delegate handler;
+        public GameObject owner;
+    }
+
+    readonly Dictionary<Type, List<Entry>> listeners = new Dictionary<Type, List<Entry>>();
+
+    List<Entry> Of<T>()
+    {
+        if (!listeners.TryGetValue(typeof(T), out var list))
+        {
+            list = new List<Entry>();
+            listeners[typeof(T)] = list;
+        }
+        return list;
     }
 
     public void AddListener<T>(Action<T> handler, GameObject owner = null)
     {
-        Of<T>().Add((handler, owner));
+        Of<T>().Add(new Entry { handler = handler, owner = owner });
     }
 
     public void RemoveListener<T>(Action<T> handler)

@@ -28,9 +28,15 @@ public class PlayerBuffs : PlayerProfilePart
     }
 
     // Boosts used in the race are used up; one is deselected when none are left.
-    public void PruneRaceRewardsBuffs() => Consume(b => b.buff.BonusPercent > 0);
+    public void PruneRaceRewardsBuffs()
+    {
+        Consume(b => b.buff.BonusPercent > 0);
+    }
 
-    public void PruneRaceAmountLimitedBuffs() => Consume(b => true);
+    public void PruneRaceAmountLimitedBuffs()
+    {
+        Consume(b => true);
+    }
 
     void Consume(Func<RaceBoostTemplate, bool> which)
     {

@@ -13,7 +13,7 @@ public class PlayerEvents : PlayerProfilePart
     // Saved while the event runs, with its mission's progress.
     public EventState ActiveEvent;
 
-    [JsonIgnore] public PlayerMissions.MissionEntry ActiveMission => ActiveEvent?.Mission;
+    [JsonIgnore] public PlayerMissions.MissionEntry ActiveMission { get { return ActiveEvent?.Mission; } }
 
     // The first config event whose window (server time, ends exclusive) holds now is the active one.
     public void CheckEvents()
@@ -22,11 +22,18 @@ public class PlayerEvents : PlayerProfilePart
         EventTemplate current = Array.Find(PlayerProfile.Config.EventDatabase, e => now > e.StartDateMsecs && now < e.EndDateMsecs);
         if (current?.id != ActiveEvent?.ActiveEvent)
         {
-            ActiveEvent = current == null ? null : new EventState
+            if (current == null)
             {
-                ActiveEvent = current.id,
-                Mission = current.Mission == null ? null : PlayerMissions.MissionEntry.Of(current.Mission)
-            };
+                ActiveEvent = null;
+            }
+            else
+            {
+                ActiveEvent = new EventState
+                {
+                    ActiveEvent = current.id,
+                    Mission = current.Mission == null ? null : PlayerMissions.MissionEntry.Of(current.Mission)
+                };
+            }
             Profile.Dirty = true;
         }
     }
@@ -34,6 +41,18 @@ public class PlayerEvents : PlayerProfilePart
     public string GetEventPrefabPath(EventPrefabOverrideType type)
     {
         EventTemplate current = ActiveEvent == null ? null : PlayerProfile.Config.GetEventDatabaseById(ActiveEvent.ActiveEvent);
-        return current == null ? null : type == EventPrefabOverrideType.Player ? current.PlayerPrefab : type == EventPrefabOverrideType.Npc ? current.NpcPrefab : null;
+        if (current == null)
+        {
+            return null;
+        }
+        if (type == EventPrefabOverrideType.Player)
+        {
+            return current.PlayerPrefab;
+        }
+        if (type == EventPrefabOverrideType.Npc)
+        {
+            return current.NpcPrefab;
+        }
+        return null;
     }
 }

@@ -18,9 +18,12 @@ public class PlayerMissions : PlayerProfilePart
     {
         public MissionState Entry;
 
-        [JsonIgnore] public MissionTemplate Template => PlayerProfile.Config.GetMissionDatabaseById(Entry.Id);
+        [JsonIgnore] public MissionTemplate Template { get { return PlayerProfile.Config.GetMissionDatabaseById(Entry.Id); } }
 
-        public static MissionEntry Of(MissionTemplate template) => new MissionEntry { Entry = new MissionState { Id = template.id } };
+        public static MissionEntry Of(MissionTemplate template)
+        {
+            return new MissionEntry { Entry = new MissionState { Id = template.id } };
+        }
     }
 
     public List<MissionEntry> ActiveMissions = new List<MissionEntry>();
@@ -29,7 +32,7 @@ public class PlayerMissions : PlayerProfilePart
     // Resolved tutorial and legacy missions are not offered again.
     public List<string> CompletedIds = new List<string>();
 
-    [JsonIgnore] public int ActiveMissionCount => ActiveMissions.Count;
+    [JsonIgnore] public int ActiveMissionCount { get { return ActiveMissions.Count; } }
 
     // forceSlots: recharging slots refilled at once.
     public void RefreshDailyMissions(bool removeResolved, bool triggerEvents, int forceSlots = 0, MissionCategoryType category = MissionCategoryType.Daily)
@@ -39,9 +42,11 @@ public class PlayerMissions : PlayerProfilePart
         int removed = removeResolved ? ActiveMissions.RemoveAll(m => m.Entry.Resolved || m.Template == null) : 0;
         SlotReadyMs.AddRange(Enumerable.Repeat(now + global.MissionRechargeSeconds * 1000L, removed));
         bool changed = removed + SlotReadyMs.RemoveAll(t => t <= now) > 0;
-        for (; forceSlots > 0 && SlotReadyMs.Count > 0; forceSlots--, changed = true)
+        while (forceSlots > 0 && SlotReadyMs.Count > 0)
         {
             SlotReadyMs.RemoveAt(0);
+            forceSlots--;
+            changed = true;
         }
         MissionTemplate next;
         while (ActiveMissions.Count + SlotReadyMs.Count < global.ActiveMissionCount && (next = NextTemplate(category)) != null)

@@ -18,8 +18,8 @@ public class PlayerProfile
         Success
     }
 
-    internal static GameConfig Config => GameConfigHandler.Instance.Data;
-    internal static long NowMs => ServerTime.Instance.GetCurrentTimeLongMs();
+    internal static GameConfig Config { get { return GameConfigHandler.Instance.Data; } }
+    internal static long NowMs { get { return ServerTime.Instance.GetCurrentTimeLongMs(); } }
 
     public string Name;
     public string LocalClide = Guid.NewGuid().ToString("N");
@@ -70,7 +70,10 @@ public class PlayerProfile
         }
     }
 
-    public string GetServerOrLocalClide() => string.IsNullOrEmpty(ServerClide) ? LocalClide : ServerClide;
+    public string GetServerOrLocalClide()
+    {
+        return string.IsNullOrEmpty(ServerClide) ? LocalClide : ServerClide;
+    }
 
     // Mends what a profile from an older client or config may lack or still reference.
     public void PostLoadProfileChecks()
@@ -126,8 +129,10 @@ public class PlayerProfile
         Dirty = true;
     }
 
-    public void ApplyResources(ResourcesCollection resources, bool triggerEvents, bool allowNegative, bool save) =>
+    public void ApplyResources(ResourcesCollection resources, bool triggerEvents, bool allowNegative, bool save)
+    {
         Resources.Apply(resources, triggerEvents, allowNegative, save);
+    }
 
     // The reward itself is already on the profile (missions, session resources); this plays it.
     public void ProcessReward(RewardEffects effects, RewardEffects.RewardEffectParameters parameters)

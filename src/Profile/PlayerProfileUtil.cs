@@ -11,7 +11,7 @@ public class PlayerProfileUtil
 
     public PlayerProfile Profile { get; private set; }
 
-    public static string FilePath => Path.Combine(Application.persistentDataPath, "profile.json");
+    public static string FilePath { get { return Path.Combine(Application.persistentDataPath, "profile.json"); } }
 
     public bool NeedsSaving
     {
@@ -31,9 +31,15 @@ public class PlayerProfileUtil
         });
     }
 
-    public static string Serialize(PlayerProfile profile) => JsonConvert.SerializeObject(profile, Formatting.Indented, JsonSettings);
+    public static string Serialize(PlayerProfile profile)
+    {
+        return JsonConvert.SerializeObject(profile, Formatting.Indented, JsonSettings);
+    }
 
-    public static PlayerProfile Deserialize(string json) => JsonConvert.DeserializeObject<PlayerProfile>(json, JsonSettings);
+    public static PlayerProfile Deserialize(string json)
+    {
+        return JsonConvert.DeserializeObject<PlayerProfile>(json, JsonSettings);
+    }
 
     public void LoadFromDisk()
     {

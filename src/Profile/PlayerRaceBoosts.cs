@@ -6,11 +6,18 @@ public class PlayerRaceBoosts : PlayerProfilePart
 {
     public HashSet<string> Selected = new HashSet<string>();
 
-    public bool IsSelected(RaceBoostTemplate template) => Selected.Contains(template.id);
+    public bool IsSelected(RaceBoostTemplate template)
+    {
+        return Selected.Contains(template.id);
+    }
 
     public void ToggleBoost(RaceBoostTemplate template)
     {
-        bool isSelected = Selected.Add(template.id) || !Selected.Remove(template.id);
+        bool isSelected = Selected.Add(template.id);
+        if (!isSelected)
+        {
+            isSelected = !Selected.Remove(template.id);
+        }
         Profile.Dirty = true;
         Profile.EventBus.Fire(new RaceBoostSelected { template = template, isSelected = isSelected });
     }

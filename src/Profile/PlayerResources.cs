@@ -13,9 +13,12 @@ public class PlayerResources : PlayerProfilePart
     // When the next fuel key arrives; 0 while the keys are full.
     public long NextKeyMs;
 
-    static GlobalConfig Global => PlayerProfile.Config.GlobalConfig;
+    static GlobalConfig Global { get { return PlayerProfile.Config.GlobalConfig; } }
 
-    public int Get(ResourceType type) => Balance.Get(type);
+    public int Get(ResourceType type)
+    {
+        return Balance.Get(type);
+    }
 
     public void Add(ResourceType type, int amount)
     {

@@ -22,10 +22,10 @@ public class PlayerStats : PlayerProfilePart
     readonly Dictionary<MissionTagType, int> tags = new Dictionary<MissionTagType, int>();
 
     [JsonIgnore]
-    public PurchaseRecord LastPurchaseStat => Purchases.Where(p => p.Type == PurchaseRecordType.ShopItemId).OrderBy(p => p.LastPurchaseMs).LastOrDefault();
+    public PurchaseRecord LastPurchaseStat { get { return Purchases.Where(p => p.Type == PurchaseRecordType.ShopItemId).OrderBy(p => p.LastPurchaseMs).LastOrDefault(); } }
 
     [JsonIgnore]
-    public DateTime LastPurchaseDay => DateTimeOffset.FromUnixTimeMilliseconds(LastPurchaseStat?.LastPurchaseMs ?? 0).UtcDateTime.Date;
+    public DateTime LastPurchaseDay { get { return DateTimeOffset.FromUnixTimeMilliseconds(LastPurchaseStat?.LastPurchaseMs ?? 0).UtcDateTime.Date; } }
 
     public long Get(StatType stat, StatScopeType scope = StatScopeType.Lifetime)
     {
@@ -42,7 +42,11 @@ public class PlayerStats : PlayerProfilePart
         }
         foreach (StatScopeType scope in ActiveScopes.Append(StatScopeType.Lifetime).Distinct())
         {
-            var values = Scopes.TryGetValue(scope, out var v) ? v : Scopes[scope] = new Dictionary<StatType, long>();
+            if (!Scopes.TryGetValue(scope, out var values))
+            {
+                values = new Dictionary<StatType, long>();
+                Scopes[scope] = values;
+            }
             values[stat] = change(values.GetValueOrDefault(stat));
         }
         Profile.Dirty = true;
@@ -150,5 +154,8 @@ public class PlayerStats : PlayerProfilePart
         }
     }
 
-    public bool HasTag(MissionTagType tag) => tag == MissionTagType.None || tags.ContainsKey(tag);
+    public bool HasTag(MissionTagType tag)
+    {
+        return tag == MissionTagType.None || tags.ContainsKey(tag);
+    }
 }

@@ -30,5 +30,8 @@ public class PlayerSubscriptions : PlayerProfilePart
         return claimed;
     }
 
-    static DateTime Day(long ms) => DateTimeOffset.FromUnixTimeMilliseconds(ms).UtcDateTime.Date;
+    static DateTime Day(long ms)
+    {
+        return DateTimeOffset.FromUnixTimeMilliseconds(ms).UtcDateTime.Date;
+    }
 }

@@ -9,9 +9,18 @@ public abstract class ServerTime
 
     protected abstract long ReferenceMs();
 
-    public long GetCurrentTimeLongMs() => ReferenceMs() + offsetMs;
+    public long GetCurrentTimeLongMs()
+    {
+        return ReferenceMs() + offsetMs;
+    }
 
-    public void SetServerTimeMs(long serverNowMs) => offsetMs = serverNowMs - ReferenceMs();
+    public void SetServerTimeMs(long serverNowMs)
+    {
+        offsetMs = serverNowMs - ReferenceMs();
+    }
 
-    public DateTime GetCurrentTime() => DateTimeOffset.FromUnixTimeMilliseconds(GetCurrentTimeLongMs()).UtcDateTime;
+    public DateTime GetCurrentTime()
+    {
+        return DateTimeOffset.FromUnixTimeMilliseconds(GetCurrentTimeLongMs()).UtcDateTime;
+    }
 }

@@ -47,9 +47,16 @@ public class GameSessionModel
     public float DeltaTravelledAccumulator;
     public long Score;
 
+    private struct Dodge
+    {
+        public IDodgeable other;
+        public StatType stat;
+        public float at;
+    }
+
     private readonly Stack<ProjectileModel> projectilePool = new Stack<ProjectileModel>();
     private readonly PlayerBuffTemplate[] startBuffs;
-    private readonly List<(IDodgeable other, StatType stat, float at)> pendingDodges = new List<(IDodgeable, StatType, float)>();
+    private readonly List<Dodge> pendingDodges = new List<Dodge>();
     private List<GlobalLeaderboardModel.Entry> participants = new List<GlobalLeaderboardModel.Entry>();
     private float stageCompleteUntil;
     private uint lastId;
@@ -257,7 +264,7 @@ public class GameSessionModel
 
     public void AwardDodge(IDodgeable other, StatType stat, float delay, Vector3 position)
     {
-        pendingDodges.Add((other, stat, Time + delay));
+        pendingDodges.Add(new Dodge { other = other, stat = stat, at = Time + delay });
     }
 
     public void UnawardDodge(IDodgeable other)

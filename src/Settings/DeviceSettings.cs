@@ -6,7 +6,7 @@ public static class DeviceSettings
     public static bool AppsFlyerEnabled = true;
     public static bool KinesisFirehoseEnabled = true;
 
-    public static string Language => SALang.Culture.TwoLetterISOLanguageName;
+    public static string Language { get { return SALang.Culture.TwoLetterISOLanguageName; } }
 
     // The "Language" setting (a culture name) when there is one, else the device's culture.
     public static void UpdateCulture()

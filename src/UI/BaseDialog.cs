@@ -47,12 +47,16 @@ public class BaseDialog : MonoBehaviour
         {
             sequence.OnTriggerSequence();
             while (sequence.IsPlaying())
+            {
                 yield return null;
+            }
         }
         else
         {
             for (float t = 0f; t < TransitionTime; t += Time.deltaTime)
+            {
                 yield return null;
+            }
         }
         IsTransitioning = false;
         if (closing)
@@ -97,6 +101,8 @@ public class BaseDialog : MonoBehaviour
         T dialog = App.Instance.RootUI.AddDialogPrefab(Resources.Load<T>(prefabPath));
         setup(dialog);
         while (waitForClose && dialog && !dialog.IsClosed)
+        {
             yield return null;
+        }
     }
 }

@@ -22,7 +22,9 @@ public class BoostUpsellDialog : BaseDialog
         ItemList.Populate(upsells.Select(u => u.shopItem).Where(i => i != null), item =>
         {
             if (App.Instance.Profile.Shop.TryPurchase(item))
+            {
                 Close();
+            }
         });
     }
 }

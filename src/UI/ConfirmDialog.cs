@@ -44,9 +44,13 @@ public class ConfirmDialog : BaseDialog
     {
         parameters = p;
         if (MessageText && p.Message != "")
+        {
             MessageText.text = p.Message;
+        }
         if (ConfirmText && p.ConfirmText != "")
+        {
             ConfirmText.text = p.ConfirmText;
+        }
     }
 
     public void Confirm()

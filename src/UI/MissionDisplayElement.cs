@@ -49,7 +49,9 @@ public class MissionDisplayElement : MonoBehaviour
     void Update()
     {
         if (Mission == null && profile != null)
+        {
             RefreshProgress();
+        }
     }
 
     public void Resolve()
@@ -58,7 +60,9 @@ public class MissionDisplayElement : MonoBehaviour
         {
             profile.Missions.Resolve(Mission);
             foreach (Resource reward in Mission.Template.Rewards)
+            {
                 widget.RewardEffects.Play(new RewardEffects.RewardEffectParameters(reward.type, reward.amount, 0, 0f, 0.65f));
+            }
             RefreshProgress();
         }
     }

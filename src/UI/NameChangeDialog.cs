@@ -22,13 +22,19 @@ public class NameChangeDialog : BaseDialog
     public static string Validate(string name, NameConfig rules)
     {
         if (name.Length < rules.MinimumCharacters)
+        {
             return Lang.Tran("namechange-tooshort", "That name is too short.");
+        }
         if (name.Length > rules.MaximumCharacters)
+        {
             return Lang.Tran("namechange-toolong", "That name is too long.");
+        }
         foreach (WordSanitizations badWord in rules.BadWords)
         {
             if (badWord.word != "" && Normalize(name, rules).Contains(Normalize(badWord.word, rules)))
+            {
                 return Lang.Tran("namechange-badword", "Please choose another name.");
+            }
         }
         return null;
     }
@@ -40,7 +46,9 @@ public class NameChangeDialog : BaseDialog
         foreach (string equivalents in rules.EquivalentCharacters)
         {
             for (int i = 1; i < equivalents.Length; i++)
+            {
                 text = text.Replace(equivalents[i], equivalents[0]);
+            }
         }
         return text;
     }

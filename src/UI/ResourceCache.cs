@@ -18,10 +18,14 @@ public static class ResourceCache
         string key = typeof(T).Name + ":" + path;
         Object cached;
         if (caches[0].TryGetValue(key, out cached) || caches[1].TryGetValue(key, out cached))
+        {
             return (T)cached;
+        }
         T asset = Resources.Load<T>(path);
         if (asset)
+        {
             caches[(int)scope][key] = asset;
+        }
         return asset;
     }
 

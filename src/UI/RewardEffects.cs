@@ -41,6 +41,8 @@ public class RewardEffects : MonoBehaviour
         RewardEffectParameters shown = active.FindLast(e => Time.time >= e.Start);
         Label.gameObject.SetActive(shown != null);
         if (shown != null)
+        {
             Label.text = "+" + StringUtils.AddCommasToInt(shown.Amount) + " " + shown.Type;
+        }
     }
 }

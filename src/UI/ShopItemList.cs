@@ -25,8 +25,19 @@ public class ShopItemList : MonoBehaviour
             GameObject row = Instantiate(ItemTemplate, ItemTemplate.transform.parent);
             row.name = item.Id;
             row.transform.Find("Name").GetComponent<Text>().text = Lang.Tran(item.Name);
-            row.transform.Find("Price").GetComponent<Text>().text = item.ProductId != "" ? Lang.Tran("shop-buy", "BUY")
-                : item.Cost == null ? Lang.Tran("shop-free", "FREE") : item.Cost.amount + " " + item.Cost.type;
+            Text price = row.transform.Find("Price").GetComponent<Text>();
+            if (item.ProductId != "")
+            {
+                price.text = Lang.Tran("shop-buy", "BUY");
+            }
+            else if (item.Cost == null)
+            {
+                price.text = Lang.Tran("shop-free", "FREE");
+            }
+            else
+            {
+                price.text = item.Cost.amount + " " + item.Cost.type;
+            }
             row.transform.Find("Buy").GetComponent<Button>().onClick.AddListener(() => buy(item));
             items.Add(item);
             rows.Add(row);
@@ -39,6 +50,8 @@ public class ShopItemList : MonoBehaviour
         scrollTarget = item;
         int first = Mathf.Clamp(items.IndexOf(item), 0, Mathf.Max(0, items.Count - VisibleCount));
         for (int i = 0; i < rows.Count; i++)
+        {
             rows[i].SetActive(i >= first && i < first + VisibleCount);
+        }
     }
 }

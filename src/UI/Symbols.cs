@@ -22,7 +22,9 @@ public class ResourceSymbol : MonoBehaviour
     void Update()
     {
         if (App.HasProfile)
+        {
             GetComponentInChildren<Text>().text = StringUtils.AddCommasToInt(App.Instance.Profile.Resources.Get(Resource));
+        }
     }
 }
 

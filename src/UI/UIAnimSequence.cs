@@ -22,7 +22,9 @@ public class UIAnimSequence : MonoBehaviour
         foreach (UIAnimSequence sequence in target.GetComponentsInChildren<UIAnimSequence>(true))
         {
             if (sequence.Name == name)
+            {
                 sequence.OnTriggerSequence();
+            }
         }
     }
 
@@ -36,11 +38,15 @@ public class UIAnimSequence : MonoBehaviour
     public void PreloadSequence(bool applyStartPose)
     {
         if (applyStartPose)
+        {
             Reset();
+        }
         float scale = 0f;
         Sequence = DOTween.Sequence().AppendInterval(Delay).AppendCallback(() => SetPose(true, true, 0f));
         if (Duration > 0f)
+        {
             Sequence.Append(DOTween.To(() => scale, x => SetPose(true, true, scale = x), 1f, Duration));
+        }
         Sequence.AppendCallback(() => SetPose(true, false, 1f)).OnComplete(Events.OnSequenceComplete.Invoke).Pause();
     }
 
@@ -70,6 +76,8 @@ public class UIAnimSequence : MonoBehaviour
             go.transform.localScale = new Vector3(scale, scale, scale);
         }
         foreach (GameObject go in Hide)
+        {
             go.SetActive(hidden);
+        }
     }
 }

@@ -6,7 +6,9 @@ public static class GameObjectUtils
     public static void DestroyChildren(Transform parent)
     {
         for (int i = parent.childCount - 1; i >= 0; i--)
+        {
             UnityEngine.Object.Destroy(parent.GetChild(i).gameObject);
+        }
     }
 
     public static void DestroyChildren(this GameObject gameObject)
@@ -17,7 +19,9 @@ public static class GameObjectUtils
     public static void SetActiveIfExists(GameObject gameObject, bool active)
     {
         if (gameObject)
+        {
             gameObject.SetActive(active);
+        }
     }
 }
 

@@ -5,7 +5,10 @@ namespace com.torvinex.servertime
 {
     public class BasicServerTime : ServerTime
     {
-        protected override long ReferenceMs() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        protected override long ReferenceMs()
+        {
+            return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+        }
     }
 
     // A monotonic stopwatch, immune to device clock changes, runs from the last server time.
@@ -18,6 +21,9 @@ namespace com.torvinex.servertime
             SetServerTimeMs(DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
         }
 
-        protected override long ReferenceMs() => watch.ElapsedMilliseconds;
+        protected override long ReferenceMs()
+        {
+            return watch.ElapsedMilliseconds;
+        }
     }
 }

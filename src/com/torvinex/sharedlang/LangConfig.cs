@@ -13,7 +13,10 @@ namespace com.torvinex.sharedlang
         {
         }
 
-        public Translation GetTranslationById(string id) => Array.Find(Translations, o => o.id == id);
+        public Translation GetTranslationById(string id)
+        {
+            return Array.Find(Translations, o => o.id == id);
+        }
 
         protected override void ReadKey(int _key, raksha.ProtoInput _input)
         {

@@ -30,7 +30,9 @@ namespace com.torvinex.unityui
             {
                 d.MessageText.text = message;
                 foreach (Button button in buttons)
+                {
                     d.AddButton(button);
+                }
                 dialogShown?.Invoke(d);
             }, isSticky));
         }
@@ -44,7 +46,9 @@ namespace com.torvinex.unityui
             go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
             {
                 if (button.IsClose)
+                {
                     Close();
+                }
                 button.Action?.Invoke();
             });
         }

@@ -39,7 +39,19 @@ namespace com.torvinex.unityui
             get
             {
                 BaseDialog current = Dialogs.CurrentDialog;
-                return current is ShopMenu ? UIStates.Shop : current is MainMenu ? UIStates.MainMenu : current ? UIStates.Dialog : UIStates.None;
+                if (current is ShopMenu)
+                {
+                    return UIStates.Shop;
+                }
+                if (current is MainMenu)
+                {
+                    return UIStates.MainMenu;
+                }
+                if (current)
+                {
+                    return UIStates.Dialog;
+                }
+                return UIStates.None;
             }
         }
 

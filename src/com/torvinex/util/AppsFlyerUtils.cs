@@ -12,7 +12,17 @@ namespace com.torvinex.util
 
         public static void Start()
         {
-            AttributionSdk.Init(link => (OnDeepLinkAttributionRecieved ?? DeepLinkAttributionReferences.Add)(link));
+            AttributionSdk.Init(link =>
+            {
+                if (OnDeepLinkAttributionRecieved != null)
+                {
+                    OnDeepLinkAttributionRecieved(link);
+                }
+                else
+                {
+                    DeepLinkAttributionReferences.Add(link);
+                }
+            });
         }
     }
 }

@@ -40,23 +40,90 @@ namespace com.torvinex.pangolin.config
         {
         }
 
-        public ShopItemTemplate GetShopItemById(string id) => Array.Find(ShopItemDatabase, o => o.Id == id);
-        public ChestTemplate GetChestDatabaseById(string id) => Array.Find(ChestDatabase, o => o.id == id);
-        public EventTemplate GetEventDatabaseById(string id) => Array.Find(EventDatabase, o => o.id == id);
-        public MissionTemplate GetMissionDatabaseById(string id) => Array.Find(MissionDatabase, o => o.id == id);
-        public DeepLinkTemplate GetDeepLinkDatabaseById(string id) => Array.Find(DeepLinkDatabase, o => o.id == id);
-        public PlayerVehicleTemplate GetPlayerVehicleDatabaseById(string id) => Array.Find(PlayerVehicleDatabase, o => o.id == id);
-        public VehicleTemplate GetNpcVehicleDatabaseById(string id) => Array.Find(NpcVehicleDatabase, o => o.id == id);
-        public WeaponTemplate GetWeaponDatabaseById(string id) => Array.Find(WeaponDatabase, o => o.id == id);
-        public ZoneTemplate GetZoneDatabaseById(string id) => Array.Find(ZoneDatabase, o => o.id == id);
-        public ObstacleTemplate GetObstacleDatabaseById(string id) => Array.Find(ObstacleDatabase, o => o.id == id);
-        public ObstacleSequenceTemplate GetObstacleSequenceDatabaseById(string id) => Array.Find(ObstacleSequenceDatabase, o => o.id == id);
-        public MoveSequenceTemplate GetMoveSequenceDatabaseById(string id) => Array.Find(MoveSequenceDatabase, o => o.id == id);
-        public BuffTemplate GetBuffDatabaseById(string id) => Array.Find(BuffDatabase, o => o.id == id);
-        public PlayerBuffTemplate GetPlayerBuffDatabaseById(string id) => Array.Find(PlayerBuffDatabase, o => o.id == id);
-        public LootTableTemplate GetLootTableDatabaseById(string id) => Array.Find(LootTableDatabase, o => o.id == id);
-        public PickupTemplate GetPickupDatabaseById(string id) => Array.Find(PickupDatabase, o => o.id == id);
-        public DroneTemplate GetDroneDatabaseById(string id) => Array.Find(DroneDatabase, o => o.id == id);
+        public ShopItemTemplate GetShopItemById(string id)
+        {
+            return Array.Find(ShopItemDatabase, o => o.Id == id);
+        }
+
+        public ChestTemplate GetChestDatabaseById(string id)
+        {
+            return Array.Find(ChestDatabase, o => o.id == id);
+        }
+
+        public EventTemplate GetEventDatabaseById(string id)
+        {
+            return Array.Find(EventDatabase, o => o.id == id);
+        }
+
+        public MissionTemplate GetMissionDatabaseById(string id)
+        {
+            return Array.Find(MissionDatabase, o => o.id == id);
+        }
+
+        public DeepLinkTemplate GetDeepLinkDatabaseById(string id)
+        {
+            return Array.Find(DeepLinkDatabase, o => o.id == id);
+        }
+
+        public PlayerVehicleTemplate GetPlayerVehicleDatabaseById(string id)
+        {
+            return Array.Find(PlayerVehicleDatabase, o => o.id == id);
+        }
+
+        public VehicleTemplate GetNpcVehicleDatabaseById(string id)
+        {
+            return Array.Find(NpcVehicleDatabase, o => o.id == id);
+        }
+
+        public WeaponTemplate GetWeaponDatabaseById(string id)
+        {
+            return Array.Find(WeaponDatabase, o => o.id == id);
+        }
+
+        public ZoneTemplate GetZoneDatabaseById(string id)
+        {
+            return Array.Find(ZoneDatabase, o => o.id == id);
+        }
+
+        public ObstacleTemplate GetObstacleDatabaseById(string id)
+        {
+            return Array.Find(ObstacleDatabase, o => o.id == id);
+        }
+
+        public ObstacleSequenceTemplate GetObstacleSequenceDatabaseById(string id)
+        {
+            return Array.Find(ObstacleSequenceDatabase, o => o.id == id);
+        }
+
+        public MoveSequenceTemplate GetMoveSequenceDatabaseById(string id)
+        {
+            return Array.Find(MoveSequenceDatabase, o => o.id == id);
+        }
+
+        public BuffTemplate GetBuffDatabaseById(string id)
+        {
+            return Array.Find(BuffDatabase, o => o.id == id);
+        }
+
+        public PlayerBuffTemplate GetPlayerBuffDatabaseById(string id)
+        {
+            return Array.Find(PlayerBuffDatabase, o => o.id == id);
+        }
+
+        public LootTableTemplate GetLootTableDatabaseById(string id)
+        {
+            return Array.Find(LootTableDatabase, o => o.id == id);
+        }
+
+        public PickupTemplate GetPickupDatabaseById(string id)
+        {
+            return Array.Find(PickupDatabase, o => o.id == id);
+        }
+
+        public DroneTemplate GetDroneDatabaseById(string id)
+        {
+            return Array.Find(DroneDatabase, o => o.id == id);
+        }
 
         // Phases missing from the database are left out.
         public TutorialPhaseTemplate[] GetTutorialPhasesList(string[] ids)

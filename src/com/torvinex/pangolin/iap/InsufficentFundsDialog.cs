@@ -25,7 +25,17 @@ namespace com.torvinex.pangolin.iap
             ConfirmDialog.AppendSequence(new ConfirmDialog.Parameters(
                 Lang.Tran("insufficientfunds-message", "cost", offer.Cost.amount.ToString(), "Out of fuel! Refuel for [cost] gems?"),
                 Lang.Tran("CallToAction_OK", "OK"),
-                () => (App.Instance.Profile.Shop.TryPurchase(offer) ? onSuccessCallback : onFailureCallback)(),
+                () =>
+                {
+                    if (App.Instance.Profile.Shop.TryPurchase(offer))
+                    {
+                        onSuccessCallback();
+                    }
+                    else
+                    {
+                        onFailureCallback();
+                    }
+                },
                 onFailureCallback, "UIPrefabs/ConfirmDialog"));
         }
     }

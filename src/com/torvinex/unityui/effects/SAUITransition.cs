@@ -19,14 +19,20 @@ namespace com.torvinex.unityui.effects
         IEnumerator Run(SAUITransitionLock transitionLock, Action onCovered)
         {
             for (float t = 0f; t < FadeInTime; t += Time.deltaTime)
+            {
                 yield return null;
+            }
             transitionLock.State = Transitions.RootTransitionState.FadedIn;
             onCovered();
             while (!transitionLock.Released)
+            {
                 yield return null;
+            }
             transitionLock.State = Transitions.RootTransitionState.FadingOut;
             for (float t = 0f; t < FadeOutTime; t += Time.deltaTime)
+            {
                 yield return null;
+            }
             transitionLock.State = Transitions.RootTransitionState.Enabled;
             Destroy(gameObject);
         }
@@ -55,7 +61,9 @@ namespace com.torvinex.unityui.effects
         public IEnumerator WaitForFadeOut()
         {
             while (State != Transitions.RootTransitionState.Enabled)
+            {
                 yield return null;
+            }
         }
     }
 }
