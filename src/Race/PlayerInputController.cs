@@ -1,6 +1,7 @@
 using UnityEngine;
 
-// The pointer steers: its x across the screen maps onto the road's width while the button is down.
+// The pointer steers: its x across the screen maps onto the road's width while the button is down,
+// scaled by the control sensitivity setting (x1 at its default 0.5) and kept on the road.
 public class PlayerInputController : IInputController
 {
     public enum InputStates
@@ -27,7 +28,14 @@ public class PlayerInputController : IInputController
     {
         bool down = Input.GetMouseButton(0);
         bool wasDown = InputState == InputStates.Down || InputState == InputStates.Held;
-        InputState = down ? (wasDown ? InputStates.Held : InputStates.Down) : (wasDown ? InputStates.Up : InputStates.None);
+        if (down)
+        {
+            InputState = wasDown ? InputStates.Held : InputStates.Down;
+        }
+        else
+        {
+            InputState = wasDown ? InputStates.Up : InputStates.None;
+        }
         runner.LateralSpeed = 0f;
         if (!down)
         {
@@ -35,7 +43,8 @@ public class PlayerInputController : IInputController
         }
 
         runner.Normalised = new Vector2(Input.mousePosition.x / Screen.width, Input.mousePosition.y / Screen.height);
-        float position = (runner.Normalised.x - 0.5f) * RoadWidth;
+        float sensitivity = 0.5f + PlayerPrefKeys.ControlSensitivityValue;
+        float position = Mathf.Clamp((runner.Normalised.x - 0.5f) * RoadWidth * sensitivity, -RoadWidth / 2f, RoadWidth / 2f);
         if (deltaTime > 0f)
         {
             runner.LateralSpeed = (position - runner.Position) / deltaTime;

@@ -38,7 +38,8 @@ public class ViewManager : MonoBehaviour
         foreach (VehicleModel m in Session.Vehicles)
         {
             Show(m, () => VehicleView.MakeView(m, gameObject, Pool));
-            foreach (DroneModel d in m.Drones.Where(d => d != null))
+            // A drone shows only while its vehicle does (not while a transformation hides it).
+            foreach (DroneModel d in m.Drones.Where(d => d != null && m.IsActive))
             {
                 Show(d, () => RaceObjectView.MakeView(d, d.runner, d.Template.prefab, 0f, gameObject, Pool));
             }

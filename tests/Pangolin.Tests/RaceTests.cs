@@ -69,6 +69,27 @@ public class RaceTests
         Assert.Equal(kills + 1, session.Player.Stats.Get(StatType.VehiclesDestroyed));
     }
 
+    // The options' sensitivity (0..1) scales the held pointer's offset from the centre, x1 at 0.5.
+    [Fact]
+    public void SensitivityScalesThePointersSteeringWithinTheRoad()
+    {
+        Engine.Reset();
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        var input = new PlayerInputController();
+        Input.SetMouseButton(0, true);
+        float Steer(float x, float sensitivity)
+        {
+            Input.mousePosition = new Vector3(x, 500, 0);
+            PlayerPrefKeys.ControlSensitivityValue = sensitivity;
+            input.Tick(1f / 60f);
+            return input.Runner.Position;
+        }
+        Assert.Equal((250f / Screen.width - 0.5f) * PlayerInputController.RoadWidth, Steer(250, 0.5f), 3);
+        Assert.True(Steer(250, 0f) > Steer(250, 0.5f) && Steer(250, 0.5f) > Steer(250, 1f));
+        Assert.Equal(-PlayerInputController.RoadWidth / 2f, Steer(50, 1f));
+        Input.SetMouseButton(0, false);
+    }
+
     [Fact]
     public void ObstacleHitCostsHealthAndCancelsItsDodgeAndPickupsAreCollected()
     {

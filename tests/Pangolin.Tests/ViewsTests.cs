@@ -43,8 +43,7 @@ public class ViewsTests
         Assert.Equal("Explosion1", explosion.GetComponent<SpriteRenderer>().sprite.name);
     }
 
-    [Fact]
-    public void ObstacleOverlappingThePlayerReachesItsController()
+    static GameSessionModel StartViewedRace()
     {
         TestGame.Start();
         TestGame.FramesUntil(() => Engine.Find("RootUI/DialogLayer/MainMenu"));
@@ -62,7 +61,14 @@ public class ViewsTests
         }
         Assert.True(player.IsActive);
         Assert.Contains("Player [Player]", Engine.Screen());
+        return session;
+    }
 
+    [Fact]
+    public void ObstacleOverlappingThePlayerReachesItsController()
+    {
+        GameSessionModel session = StartViewedRace();
+        VehicleModel player = session.PlayerVehicle;
         var obstacle = new ObstacleModel(session.NextId(), session.Config.GetObstacleDatabaseById("barrier"));
         obstacle.Runner.Position = player.Runner.Position;
         obstacle.Runner.Distance = player.Runner.Distance;
@@ -70,5 +76,28 @@ public class ViewsTests
         float health = player.Health.Current;
         Engine.Frames(2);
         Assert.True(player.Health.Current < health);
+    }
+
+    // The shipped event (event_season) is active today: raiders take its prefab and decal.
+    [Fact]
+    public void VehiclesShowLeagueAndEventDecalsAndDronesHideWithTheirVehicle()
+    {
+        GameSessionModel session = StartViewedRace();
+        session.AddVehicle(new VehicleModel(session, session.Config.GetNpcVehicleDatabaseById("raider"), Teams.Enemy), new NpcVehicleController());
+        Engine.Frames(2);
+        string screen = Engine.Screen();
+        Assert.Contains("    LeagueDecal [Bronze]", screen);
+        Assert.Contains("EventNpc [EventNpc]", screen);
+        Assert.Contains("    LeagueDecal [Season]", screen);
+        Assert.Contains("Drone [Drone]", screen);
+
+        session.SpawnTransformation(session.Config.GetNpcVehicleDatabaseById("mech"));
+        for (int i = 0; i < 300 && session.PlayerVehicle.IsActive; i++)
+        {
+            session.Tick(1f / 60f);
+            Engine.Frame();
+        }
+        Engine.Frames(2);
+        Assert.DoesNotContain("Drone [Drone]", Engine.Screen());
     }
 }
