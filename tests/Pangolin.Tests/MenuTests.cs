@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using AttributionStub;
 using com.torvinex.pangolin.config;
 using GameServerStub;
 using UnityEngine;
@@ -79,6 +80,58 @@ public class MenuTests
         Assert.Equal("Recovery success.", Recover("old12345"));
         Assert.Equal("Sold", App.Instance.Profile.ServerClide);
         Assert.Equal("Recovered", App.Instance.Profile.Name);
+    }
+
+    // A new device with a pending recovery code holds start-up until the recovery ends, then shows
+    // the menu with the recovered profile, or the name prompt when the code was wrong.
+    [Fact]
+    public void RecoveryPendingAtStartUpEndsOnTheMainMenu()
+    {
+        GameServer.DataPath = Directory.CreateTempSubdirectory().FullName;
+        Boot(Directory.CreateTempSubdirectory().FullName);
+        NetworkManager network = App.Instance.Network;
+        network.ForceFlushAllPending();
+        Engine.Frames(3);
+        Assert.False(network.IsForceFlushPending || network.IsAwaitingResponses);
+        Account account = GameServer.GetAccount(App.Instance.Profile.ServerClide);
+
+        void StartWithCode(string code)
+        {
+            string data = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"PendingRecoveryCode\":\"" + code + "\"}");
+            TestGame.Start(data);
+            FramesUntil(() => App.Instance.Network != null && App.Instance.Network.AccountRecoveryInProgress);
+            FramesUntil(() => App.Instance.Network.HaveDoneInitialSync && !App.Instance.Network.AccountRecoveryInProgress);
+            Engine.Frames(300);
+            Assert.True(Find("MainMenu"));
+        }
+        StartWithCode(" " + account.RecoveryCode.ToLowerInvariant() + " ");
+        Assert.Equal("Pangolin", App.Instance.Profile.Name);
+        Assert.Equal(account.ServerClide, App.Instance.Profile.ServerClide);
+        Assert.False(Find("NameChange"));
+        StartWithCode("NOPE");
+        Assert.True(Find("NameChange"));
+    }
+
+    // Links as the attribution service delivers them, with the game's ref in af_dp.
+    [Fact]
+    public void DeepLinksOpenTheShopAtAnItemAndRedeemALootLinkOnce()
+    {
+        Boot(Directory.CreateTempSubdirectory().FullName);
+        AttributionSdk.Deliver("https://go.example/c?af_dp=open%2Fshop%2Fboost_magnet_pack");
+        FramesUntil(() => Find("ShopMenu/Items/boost_magnet_pack"));
+        Assert.True(Find("ShopMenu/Items/boost_magnet_pack").activeInHierarchy);
+        Click("ShopMenu/Close");
+        FramesUntil(() => !Find("ShopMenu"));
+
+        PlayerResources resources = App.Instance.Profile.Resources;
+        int coins = resources.Get(ResourceType.SoftCurrency1);
+        AttributionSdk.Deliver("https://go.example/c?af_dp=loot%2Fwelcome");
+        Assert.Equal(coins + 500, resources.Get(ResourceType.SoftCurrency1));
+        AttributionSdk.Deliver("https://go.example/c?af_dp=loot%2Fwelcome");
+        FramesUntil(() => Find("BasicDialog"));
+        Assert.Equal("This loot link has already been redeemed.", Get<Text>("BasicDialog/Message").text);
+        Assert.Equal(coins + 500, resources.Get(ResourceType.SoftCurrency1));
     }
 
     static MissionDisplayElement[] Cards() => Find("MissionsDialog/Missions").GetComponentsInChildren<MissionDisplayElement>();

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using AttributionStub;
 using com.torvinex.servertime;
-using com.torvinex.util;
 using GameServerStub;
 using UnityEngine;
 using Xunit;
@@ -75,45 +73,5 @@ public class ServicesTests
         Login(out util, b => banned = b);
         Assert.Equal(serverId, util.Profile.ServerClide);
         Assert.True(banned & util.Profile.IsInMaintenanceMode);
-    }
-
-    [Fact]
-    public void RecoveryByCodeTakesOverTheKnownAccount()
-    {
-        var network = Login(out var first);
-        first.Profile.Name = "Ace";
-        network.SendProfile(first.Profile);
-        network.ForceFlushAllPending();
-        Engine.Frames(3);
-        Assert.False(network.IsForceFlushPending || network.IsAwaitingResponses);
-        Account account = GameServer.GetAccount(first.Profile.ServerClide);
-
-        File.Delete(PlayerProfileUtil.FilePath);
-        var other = Login(out var second);
-        var results = new List<string>();
-        other.OnRecoverLogin += results.Add;
-        runner.StartCoroutine(other.RecoverAccount("NOPE"));
-        Assert.True(other.AccountRecoveryInProgress);
-        Engine.Frames(2);
-        runner.StartCoroutine(other.RecoverAccount(account.RecoveryCode.ToLowerInvariant()));
-        Engine.Frames(2);
-        Assert.Equal(new[] { null, account.ServerClide }, results);
-        Assert.Equal(("Ace", account.ServerClide), (second.Profile.Name, second.Profile.ServerClide));
-    }
-
-    [Fact]
-    public void DeepLinkDeliveredBeforeStartIsCachedForTheApp()
-    {
-        AttributionSdk.Reset();
-        AppsFlyerUtils.OnDeepLinkAttributionRecieved = null;
-        AppsFlyerUtils.DeepLinkAttributionReferences.Clear();
-        AttributionSdk.Deliver("fastlane://open/shop/gems");
-        AppsFlyerUtils.Start();
-        Assert.Equal(new[] { "fastlane://open/shop/gems" }, AppsFlyerUtils.DeepLinkAttributionReferences);
-
-        string received = null;
-        AppsFlyerUtils.OnDeepLinkAttributionRecieved = link => received = link;
-        AttributionSdk.Deliver("https://go.example/x?c=1&af_dp=fastlane%3A%2F%2Floot%2Fa");
-        Assert.Equal("fastlane://loot/a", new Uri(received).ParseQueryString()["af_dp"]);
     }
 }
