@@ -49,10 +49,6 @@ public class PlayerEvents : PlayerProfilePart
         {
             return current.PlayerPrefab;
         }
-        if (type == EventPrefabOverrideType.Npc)
-        {
-            return current.NpcPrefab;
-        }
-        return null;
+        return current.NpcPrefab;
     }
 }

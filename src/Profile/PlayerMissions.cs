@@ -34,7 +34,6 @@ public class PlayerMissions : PlayerProfilePart
 
     [JsonIgnore] public int ActiveMissionCount { get { return ActiveMissions.Count; } }
 
-    // forceSlots: recharging slots refilled at once.
     public void RefreshDailyMissions(bool removeResolved, bool triggerEvents, int forceSlots = 0, MissionCategoryType category = MissionCategoryType.Daily)
     {
         long now = PlayerProfile.NowMs;
@@ -42,12 +41,6 @@ public class PlayerMissions : PlayerProfilePart
         int removed = removeResolved ? ActiveMissions.RemoveAll(m => m.Entry.Resolved || m.Template == null) : 0;
         SlotReadyMs.AddRange(Enumerable.Repeat(now + global.MissionRechargeSeconds * 1000L, removed));
         bool changed = removed + SlotReadyMs.RemoveAll(t => t <= now) > 0;
-        while (forceSlots > 0 && SlotReadyMs.Count > 0)
-        {
-            SlotReadyMs.RemoveAt(0);
-            forceSlots--;
-            changed = true;
-        }
         MissionTemplate next;
         while (ActiveMissions.Count + SlotReadyMs.Count < global.ActiveMissionCount && (next = NextTemplate(category)) != null)
         {
@@ -57,10 +50,7 @@ public class PlayerMissions : PlayerProfilePart
         if (changed)
         {
             Profile.Dirty = true;
-            if (triggerEvents)
-            {
-                Profile.EventBus.Fire(new MissionRefreshFinished());
-            }
+            Profile.EventBus.Fire(new MissionRefreshFinished());
         }
     }
 
@@ -129,7 +119,6 @@ public class PlayerMissions : PlayerProfilePart
     // Complete missions of the category are resolved (Real) or only listed; refillNow frees their slots without recharge.
     public void ResolveMissions(ref List<MissionEntry> resolved, MissionCategoryType category, bool refillNow, OpTypes opType)
     {
-        resolved = resolved ?? new List<MissionEntry>();
         foreach (MissionEntry mission in ActiveMissions.ToArray())
         {
             if (mission.Template?.Category == category && mission.Entry.Complete && !mission.Entry.Resolved)

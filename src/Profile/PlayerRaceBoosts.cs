@@ -16,7 +16,7 @@ public class PlayerRaceBoosts : PlayerProfilePart
         bool isSelected = Selected.Add(template.id);
         if (!isSelected)
         {
-            isSelected = !Selected.Remove(template.id);
+            Selected.Remove(template.id);
         }
         Profile.Dirty = true;
         Profile.EventBus.Fire(new RaceBoostSelected { template = template, isSelected = isSelected });

@@ -56,9 +56,9 @@ public class PlayerStats : PlayerProfilePart
         }
     }
 
-    public void Add(StatType stat, long amount, Func<long, bool> condition = null, bool triggerEvents = true)
+    public void Add(StatType stat, long amount, Func<long, bool> condition = null)
     {
-        Change(stat, value => value + amount, condition, triggerEvents);
+        Change(stat, value => value + amount, condition, true);
     }
 
     public void Set(StatType stat, long value, Func<long, bool> condition = null, bool triggerEvents = true)

@@ -10,7 +10,6 @@ public static class LogSetup
 
     public static void SendPerformanceData(string name, Dictionary<string, object> data)
     {
-        Init();
         LogstashLogger.Instance.SendWithStandardFields("performance " + name, data);
     }
 }

@@ -19,6 +19,10 @@ public static class DeviceSettings
     public static long RegistrationTimestamp
     {
         get { return long.TryParse(PlayerPrefs.GetString("RegistrationTimestamp", "0"), out long value) ? value : 0; }
-        set { PlayerPrefs.SetString("RegistrationTimestamp", value.ToString()); PlayerPrefs.Save(); }
+        set
+        {
+            PlayerPrefs.SetString("RegistrationTimestamp", value.ToString());
+            PlayerPrefs.Save();
+        }
     }
 }

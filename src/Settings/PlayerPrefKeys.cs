@@ -19,7 +19,12 @@ public static class PlayerPrefKeys
     public static float ControlSensitivityValue
     {
         get { return controlSensitivity; }
-        set { PlayerPrefs.SetFloat("ControlSensitivity", controlSensitivity = value); PlayerPrefs.Save(); }
+        set
+        {
+            controlSensitivity = value;
+            PlayerPrefs.SetFloat("ControlSensitivity", value);
+            PlayerPrefs.Save();
+        }
     }
 
     public static bool MusicEnabledValue
