@@ -49,6 +49,10 @@ public class PlayerEvents : PlayerProfilePart
         {
             return current.PlayerPrefab;
         }
-        return current.NpcPrefab;
+        if (type == EventPrefabOverrideType.Npc)
+        {
+            return current.NpcPrefab;
+        }
+        return null;
     }
 }

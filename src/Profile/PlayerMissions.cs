@@ -34,6 +34,7 @@ public class PlayerMissions : PlayerProfilePart
 
     [JsonIgnore] public int ActiveMissionCount { get { return ActiveMissions.Count; } }
 
+    // forceSlots: recharging slots refilled at once.
     public void RefreshDailyMissions(bool removeResolved, bool triggerEvents, int forceSlots = 0, MissionCategoryType category = MissionCategoryType.Daily)
     {
         long now = PlayerProfile.NowMs;
@@ -41,6 +42,12 @@ public class PlayerMissions : PlayerProfilePart
         int removed = removeResolved ? ActiveMissions.RemoveAll(m => m.Entry.Resolved || m.Template == null) : 0;
         SlotReadyMs.AddRange(Enumerable.Repeat(now + global.MissionRechargeSeconds * 1000L, removed));
         bool changed = removed + SlotReadyMs.RemoveAll(t => t <= now) > 0;
+        while (forceSlots > 0 && SlotReadyMs.Count > 0)
+        {
+            SlotReadyMs.RemoveAt(0);
+            forceSlots--;
+            changed = true;
+        }
         MissionTemplate next;
         while (ActiveMissions.Count + SlotReadyMs.Count < global.ActiveMissionCount && (next = NextTemplate(category)) != null)
         {
@@ -50,7 +57,10 @@ public class PlayerMissions : PlayerProfilePart
         if (changed)
         {
             Profile.Dirty = true;
-            Profile.EventBus.Fire(new MissionRefreshFinished());
+            if (triggerEvents)
+            {
+                Profile.EventBus.Fire(new MissionRefreshFinished());
+            }
         }
     }
 

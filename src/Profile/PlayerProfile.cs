@@ -131,7 +131,7 @@ public class PlayerProfile
 
     public void ApplyResources(ResourcesCollection resources, bool triggerEvents, bool allowNegative, bool save)
     {
-        Resources.Add(resources, triggerEvents, save);
+        Resources.Apply(resources, triggerEvents, allowNegative, save);
     }
 
     // The reward itself is already on the profile (missions, session resources); this plays it.

@@ -96,9 +96,19 @@ public class PlayerResources : PlayerProfilePart
 
     public void Add(ResourcesCollection resources, bool triggerEvents, bool save)
     {
+        Apply(resources, triggerEvents, false, save);
+    }
+
+    // Negative amounts are spent (down to zero) only when allowNegative.
+    internal void Apply(ResourcesCollection resources, bool triggerEvents, bool allowNegative, bool save)
+    {
         foreach (var pair in resources.Amounts)
         {
             Change(pair.Key, pair.Value, triggerEvents);
+            if (allowNegative && pair.Value < 0)
+            {
+                Balance.Add(pair.Key, -Math.Min(-pair.Value, Get(pair.Key)));
+            }
         }
         Profile.Dirty |= save;
     }
