@@ -7,7 +7,6 @@ public class ProjectileModel
     public readonly ProjectileController Controller = new ProjectileController();
     public readonly Runner Runner = new Runner();
 
-    public uint InstanceId;
     public TargetType TargetType;
     public WeaponTemplate Definition;
     public Teams Team;
@@ -22,7 +21,7 @@ public class ProjectileModel
 
     public void Reset(GameSessionModel gameSession, WeaponTemplate weapon, Teams team, Buffable buffs, float position, float distance)
     {
-        InstanceId = Controller.InstanceId = gameSession.NextId();
+        Controller.InstanceId = gameSession.NextId();
         Definition = weapon;
         TargetType = weapon.targetType;
         Team = team;

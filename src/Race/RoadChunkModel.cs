@@ -5,7 +5,6 @@ public class RoadChunkModel
 {
     public readonly Runner Runner = new Runner();
 
-    public uint InstanceId;
     public GameSessionModel GameSession;
     public ZoneTemplate Zone;
     public RoadChunkTemplate Template;

@@ -99,7 +99,7 @@ public class WorldBuilderStrategy
     private void LayChunk()
     {
         RoadChunkTemplate template = buildZone.roadChunks[chunkIndex++ % buildZone.roadChunks.Length];
-        RoadChunkModel chunk = new RoadChunkModel { InstanceId = session.NextId(), GameSession = session, Zone = buildZone, Template = template };
+        RoadChunkModel chunk = new RoadChunkModel { GameSession = session, Zone = buildZone, Template = template };
         chunk.IsTransition = pendingTransition && buildZone.transitionChunk != null;
         if (lastLaid == null || chunk.IsTransition)
         {

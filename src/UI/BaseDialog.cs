@@ -7,7 +7,7 @@ public class BaseDialog : MonoBehaviour
 {
     public UIAnimSequence TransitionIn, TransitionOut;
     // Used when the dialog has no sequence for a transition.
-    public float TransitionTime = 0.25f;
+    const float TransitionTime = 0.25f;
 
     public bool IsClosed { get; private set; }
     public bool IsTransitioning { get; private set; }

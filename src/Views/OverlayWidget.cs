@@ -6,8 +6,7 @@ public class OverlayWidget : MonoBehaviour, IGameSessionObserver
 {
     [SerializeField]
     protected GameObject Overlay;
-    [SerializeField]
-    protected float Duration = 2f;
+    private const float Duration = 2f;
 
     private readonly Timer timer = new Timer();
 

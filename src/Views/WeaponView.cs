@@ -7,8 +7,7 @@ public class WeaponView : MonoBehaviour
 {
     [SerializeField]
     private GameObject MuzzleFlash;
-    [SerializeField]
-    private float FlashDuration = 0.1f;
+    private const float FlashDuration = 0.1f;
 
     private VehicleWeapons weapons;
     private WeaponHardpointItem hardpoint;

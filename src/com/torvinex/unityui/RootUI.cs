@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.torvinex.pangolin.iap;
-using com.torvinex.pangolin.ui;
 using com.torvinex.unityui.effects;
 using com.torvinex.utils;
 using UnityEngine;
@@ -10,9 +9,7 @@ namespace com.torvinex.unityui
     public enum UIStates
     {
         None,
-        MainMenu,
-        Shop,
-        Dialog
+        Shop
     }
 
     // Outlives scene loads. Layers bottom to top: Bottom, Dialog, Overlay, Transition.
@@ -38,18 +35,9 @@ namespace com.torvinex.unityui
         {
             get
             {
-                BaseDialog current = Dialogs.CurrentDialog;
-                if (current is ShopMenu)
+                if (Dialogs.CurrentDialog is ShopMenu)
                 {
                     return UIStates.Shop;
-                }
-                if (current is MainMenu)
-                {
-                    return UIStates.MainMenu;
-                }
-                if (current)
-                {
-                    return UIStates.Dialog;
                 }
                 return UIStates.None;
             }

@@ -4,10 +4,10 @@ using UnityEngine;
 
 namespace com.torvinex.unityui.effects
 {
-    // Comes in over FadeInTime, holds until its lock is released, goes out over FadeOutTime.
+    // Comes in over FadeTime, holds until its lock is released, goes out over FadeTime.
     public class SAUITransition : MonoBehaviour
     {
-        public float FadeInTime = 0.3f, FadeOutTime = 0.3f;
+        const float FadeTime = 0.3f;
 
         public SAUITransitionLock Play(Action onCovered)
         {
@@ -18,7 +18,7 @@ namespace com.torvinex.unityui.effects
 
         IEnumerator Run(SAUITransitionLock transitionLock, Action onCovered)
         {
-            for (float t = 0f; t < FadeInTime; t += Time.deltaTime)
+            for (float t = 0f; t < FadeTime; t += Time.deltaTime)
             {
                 yield return null;
             }
@@ -29,7 +29,7 @@ namespace com.torvinex.unityui.effects
                 yield return null;
             }
             transitionLock.State = Transitions.RootTransitionState.FadingOut;
-            for (float t = 0f; t < FadeOutTime; t += Time.deltaTime)
+            for (float t = 0f; t < FadeTime; t += Time.deltaTime)
             {
                 yield return null;
             }
