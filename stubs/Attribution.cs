@@ -20,11 +20,5 @@ namespace AttributionStub
         {
             (listener ?? cached.Add)(url);
         }
-
-        public static void Reset()
-        {
-            listener = null;
-            cached.Clear();
-        }
     }
 }

@@ -1,21 +1,14 @@
 // Replaces the DOTween tweening library (DG.Tweening): tweens advanced by the engine stand-in's frame loop.
 using System;
 using System.Collections.Generic;
-using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
-
-namespace DG.Tweening.Core
-{
-    public delegate T DOGetter<out T>();
-    public delegate void DOSetter<in T>(T pNewValue);
-}
 
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
+    public enum Ease { Linear, OutQuad, InOutQuad }
 
     public abstract class Tween
     {
@@ -37,7 +30,6 @@ namespace DG.Tweening
             Apply(ease switch
             {
                 Ease.Linear => t,
-                Ease.InQuad => t * t,
                 Ease.InOutQuad => t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t),
                 _ => 1 - (1 - t) * (1 - t)
             });
@@ -135,8 +127,8 @@ namespace DG.Tweening
             return t;
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            Add(new TweenerCore<float>(() => getter(), x => setter(x), endValue, duration, Mathf.Lerp));
+        public static Tweener To(Func<float> getter, Action<float> setter, float endValue, float duration) =>
+            Add(new TweenerCore<float>(getter, setter, endValue, duration, Mathf.Lerp));
 
         public static Sequence Sequence() => Add(new Sequence());
 

@@ -23,13 +23,7 @@ namespace GameServerStub
 
     public static class GameServer
     {
-        static string dataPath;
-
-        public static string DataPath
-        {
-            get { return dataPath ?? Environment.GetEnvironmentVariable("PANGOLIN_SERVER") ?? Path.Combine(Application.persistentDataPath, "server"); }
-            set { dataPath = value; }
-        }
+        static string DataPath => Environment.GetEnvironmentVariable("PANGOLIN_SERVER") ?? Path.Combine(Application.persistentDataPath, "server");
 
         static string AccountsFile => Path.Combine(DataPath, "accounts.json");
 

@@ -162,17 +162,15 @@ static class Assets
         return null;
     }
 
-    // Keys set fields (or "m_Key" fields, or properties) of a component or [Serializable] object.
+    // Keys set fields (or "m_Key" fields) of a component or [Serializable] object.
     internal static void Fill(object target, JObject o, GameObject root)
     {
         var type = target.GetType();
         foreach (var p in o.Properties().Where(p => p.Name != "type"))
         {
-            var f = Field(type, p.Name) ?? Field(type, "m_" + char.ToUpper(p.Name[0]) + p.Name.Substring(1));
-            var prop = f == null ? type.GetProperty(p.Name) : null;
-            var ft = f?.FieldType ?? prop?.PropertyType ?? throw new InvalidDataException("prefab: " + type.Name + " has no field " + p.Name);
-            var v = Value(p.Value, ft, root);
-            if (f != null) f.SetValue(target, v); else prop.SetValue(target, v);
+            var f = Field(type, p.Name) ?? Field(type, "m_" + char.ToUpper(p.Name[0]) + p.Name.Substring(1))
+                ?? throw new InvalidDataException("prefab: " + type.Name + " has no field " + p.Name);
+            f.SetValue(target, Value(p.Value, f.FieldType, root));
         }
     }
 
@@ -223,8 +221,7 @@ static class Assets
 
     internal static T Clone<T>(T original, Transform parent) where T : Object
     {
-        var src = original as GameObject ?? (original as Component)?.go;
-        if (src == null) return (T)typeof(object).GetMethod("MemberwiseClone", Fields).Invoke(original, null);
+        var src = original as GameObject ?? (original as Component).go;
         var map = new Dictionary<Object, Object>();
         GameObject copy;
         Engine.building++;

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using AttributionStub;
@@ -12,34 +13,11 @@ public class MenuTests
 {
     const string O = "OptionsDialog/";
 
-    static GameObject Find(string path) => Engine.Find("RootUI/DialogLayer/" + path);
-
-    static T Get<T>(string path) => Find(path).GetComponent<T>();
-
-    static void Click(string path) => Get<Button>(path).onClick.Invoke();
-
     static void Open(string name)
     {
         Click("MainMenu/" + name);
         FramesUntil(() => Find(name + "Dialog"));
         Engine.Frames(60);
-    }
-
-    // (Re)starts the app; a new player names themself and closes the news first.
-    static void Boot(string dataPath)
-    {
-        TestGame.Start(dataPath);
-        FramesUntil(() => Find("MainMenu") && App.Instance.Network.HaveDoneInitialSync);
-        Engine.Frames(120);
-        if (Find("NameChange"))
-        {
-            Get<InputField>("NameChange/Name").text = "Pangolin";
-            Click("NameChange/OK");
-            FramesUntil(() => Find("NewsDialog"));
-            Engine.Frames(60);
-            Click("NewsDialog/Links/OK");
-            FramesUntil(() => !Find("NewsDialog"));
-        }
     }
 
     static string Recover(string code)
@@ -56,7 +34,7 @@ public class MenuTests
     [Fact]
     public void OptionsKeepTheirValuesAcrossARestartAndRecoveryCodesWork()
     {
-        string data = Directory.CreateTempSubdirectory().FullName;
+        string data = TempDir();
         Boot(data);
         Open("Options");
         Get<Slider>(O + "Controls/Sensitivity").value = 2.5f;
@@ -87,8 +65,8 @@ public class MenuTests
     [Fact]
     public void RecoveryPendingAtStartUpEndsOnTheMainMenu()
     {
-        GameServer.DataPath = Directory.CreateTempSubdirectory().FullName;
-        Boot(Directory.CreateTempSubdirectory().FullName);
+        Environment.SetEnvironmentVariable("PANGOLIN_SERVER", TempDir());
+        Boot();
         NetworkManager network = App.Instance.Network;
         network.ForceFlushAllPending();
         Engine.Frames(3);
@@ -97,7 +75,7 @@ public class MenuTests
 
         void StartWithCode(string code)
         {
-            string data = Directory.CreateTempSubdirectory().FullName;
+            string data = TempDir();
             File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"PendingRecoveryCode\":\"" + code + "\"}");
             TestGame.Start(data);
             FramesUntil(() => App.Instance.Network != null && App.Instance.Network.AccountRecoveryInProgress);
@@ -117,7 +95,7 @@ public class MenuTests
     [Fact]
     public void DeepLinksOpenTheShopAtAnItemAndRedeemALootLinkOnce()
     {
-        Boot(Directory.CreateTempSubdirectory().FullName);
+        Boot();
         AttributionSdk.Deliver("https://go.example/c?af_dp=open%2Fshop%2Fboost_magnet_pack");
         FramesUntil(() => Find("ShopMenu/Items/boost_magnet_pack"));
         Assert.True(Find("ShopMenu/Items/boost_magnet_pack").activeInHierarchy);
@@ -146,7 +124,7 @@ public class MenuTests
     [Fact]
     public void MissionsDialogShowsMissionsAndSlotsAndCollectsACompleteOne()
     {
-        Boot(Directory.CreateTempSubdirectory().FullName);
+        Boot();
         Open("Missions");
         var profile = App.Instance.Profile;
         var missions = profile.Missions;

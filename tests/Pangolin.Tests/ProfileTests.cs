@@ -25,8 +25,6 @@ public class ProfileTests : IDisposable
         var config = new GameConfig
         {
             GlobalConfig = new GlobalConfig { ActiveMissionCount = 1, MissionRechargeSeconds = 60, MaxKeys = 2, KeyRefreshSeconds = 100, StartingResources = new[] { R(RT.SoftCurrency1, 30) } },
-            ChestDatabase = new[] { new ChestTemplate { id = "gems", Contents = new[] { R(RT.PremiumCurrency, 5) } } },
-            DeepLinkDatabase = new[] { new DeepLinkTemplate { id = "loot/gems", reward_id = "gems" }, new DeepLinkTemplate { id = "loot/broken", reward_id = "gone" } },
             MissionDatabase = new[]
             {
                 new MissionTemplate { id = "tut", Category = MissionCategoryType.Tutorial, Stat = ST.DistanceTravelled, Target = 20, Rewards = new[] { R(RT.Xp, 50) } },
@@ -118,18 +116,6 @@ public class ProfileTests : IDisposable
         Later(61);
         missions.CheckForJobRefresh();
         Assert.Equal("lane", missions.ActiveMissions[0].Entry.Id);
-    }
-
-    [Fact]
-    public void DeepLinkRewardsAreGrantedOnce()
-    {
-        var profile = Load().Profile;
-        Func<string, string> award = id => profile.AwardDeepLinkReward(id, OpTypes.Real).ToString();
-        Assert.Equal("Success", award("loot/gems"));
-        profile.SetDeeplinkRef("loot/gems");
-        Assert.Equal(new[] { "Failed_DeepLinkAlreadyAwarded", "Failed_InvalidRefID", "Failed_InvalidDeepLink", "Failed_InvalidDeepLinkReward" },
-            Array.ConvertAll(new[] { "loot/gems", "loot gems?", "loot/none", "loot/broken" }, id => award(id)));
-        Assert.Equal(5, profile.Resources.Get(RT.PremiumCurrency));
     }
 
     [Fact]

@@ -8,31 +8,15 @@ using static TestGame;
 
 public class RaceHudTests
 {
-    static bool AtMenu() => Engine.Find("RootUI/DialogLayer/MainMenu") != null;
-
-    static PlayerProfile Boot()
-    {
-        TestGame.Start();
-        FramesUntil(AtMenu);
-        App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, 1000000, null, false);
-        App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
-        return App.Instance.Profile;
-    }
-
-    static GameRunner StartRace()
-    {
-        App.Instance.StartNewGame();
-        GameRunner runner = null;
-        FramesUntil(() => (runner = UnityEngine.Object.FindObjectOfType<GameRunner>()) && runner.Session != null && runner.Session.State == GameSessionModel.GameState.Playing);
-        return runner;
-    }
-
+    // A race from the menu spends a key; its results count the profile's xp and bring the coins home.
     [Fact]
-    public void ResultsCountTheProfilesXpAndATapCompletesTheRunningStep()
+    public void MenuRaceResultsCountTheProfilesXpAndATapCompletesTheRunningStep()
     {
-        PlayerProfile profile = Boot();
-        int xp = profile.Resources.Get(ResourceType.Xp);
+        PlayerProfile profile = StartAtMenu();
+        int xp = profile.Resources.Get(ResourceType.Xp), keys = profile.Resources.Get(ResourceType.SoftCurrency2);
+        int coins = profile.Resources.Get(ResourceType.SoftCurrency1);
         GameSessionModel session = StartRace().Session;
+        Assert.Equal(keys - 1, profile.Resources.Get(ResourceType.SoftCurrency2));
         Engine.Frames(60);
         session.Score += 1000;
         session.SessionResources.Add(ResourceType.SoftCurrency1, 500);
@@ -53,18 +37,19 @@ public class RaceHudTests
         Assert.Equal(soft, results.SoftCurrency1Label.text);
 
         bool shown = false;
-        FramesUntil(() => (shown |= results && results.RewardEffects.Label.text.EndsWith(" Xp") && results.RewardEffects.Label.gameObject.activeInHierarchy) && !App.Instance.IsGameActive && AtMenu());
+        FramesUntil(() => (shown |= results && results.RewardEffects.Label.text.EndsWith(" Xp") && results.RewardEffects.Label.gameObject.activeInHierarchy) && !App.Instance.IsGameActive && Find("MainMenu"));
         int now = profile.Resources.Get(ResourceType.Xp), lv = profile.Resources.Level;
         int from = profile.Resources.GetLevel(lv).XpRequired, to = profile.Resources.GetLevel(lv + 1).XpRequired;
         Assert.True(lv >= 2 && now >= xp + 100);
         Assert.Equal(lv.ToString(), level);
         Assert.Equal((now - from) + "/" + (to - from), amount);
+        Assert.True(profile.Resources.Get(ResourceType.SoftCurrency1) >= coins + 500);
     }
 
     [Fact]
     public void PaletteShowsSortedBoostsAfterItsDelayTogglesAndSelectsOnGrant()
     {
-        PlayerProfile profile = Boot();
+        PlayerProfile profile = StartAtMenu();
         GameConfig config = GameConfigHandler.Instance.Data;
         config.RaceBoostTemplates = config.RaceBoostTemplates.OrderByDescending(b => b.order).Append(new RaceBoostTemplate { id = "off", order = 0 }).ToArray();
         RaceBoostTemplate[] boosts = config.RaceBoostTemplates.Where(b => b.enabled).OrderBy(b => b.order).ToArray();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using com.torvinex.pangolin.config;
 using GameServerStub;
@@ -14,13 +13,11 @@ public class RaceTests
     // rivals are the server's players.
     static GameSessionModel NewRace(long distanceToBoss)
     {
-        GameServer.DataPath = Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable("PANGOLIN_SERVER", TempDir());
         GameServer.Save(new List<Account> { new Account { ServerClide = "SNear", Name = "Near", Distance = 300 }, new Account { ServerClide = "SFar", Name = "Far", Distance = 999999 } });
         TestGame.Start();
         FramesUntil(() => App.Instance && App.Instance.Profile != null && App.Instance.Network.HaveDoneInitialSync);
-        App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, distanceToBoss, null, false);
-        App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
-        var session = new GameSessionModel(App.Instance.Profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
+        var session = new GameSessionModel(NoBoss(distanceToBoss), GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
         Assert.Equal(new[] { "Near", "Far" }, App.Instance.GlobalLeaderboard.Entries.Select(e => e.Name));
         session.LogParticipants(App.Instance.GlobalLeaderboard.Entries);
         session.Start();
@@ -52,7 +49,7 @@ public class RaceTests
         for (int i = 0; i < 600 && session.Vehicles.Contains(npc); i++)
         {
             Tick(session, 1);
-            foreach (ProjectileModel shot in session.Projectiles.FindAll(p => p.Team == Teams.Friendly && Vector3.Distance(p.Runner.Location, npc.Runner.Location) < 60f))
+            foreach (ProjectileModel shot in session.Projectiles.FindAll(p => p.Team == Teams.Friendly && (p.Runner.Location - npc.Runner.Location).magnitude < 60f))
             {
                 float before = npc.Health.Current;
                 shot.Controller.CollisionEventFromView(npc, npc.Runner.Location);
@@ -74,7 +71,7 @@ public class RaceTests
     public void SensitivityScalesThePointersSteeringWithinTheRoad()
     {
         Engine.Reset();
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        Application.persistentDataPath = TempDir();
         var input = new PlayerInputController();
         Input.SetMouseButton(0, true);
         float Steer(float x, float sensitivity)
@@ -148,29 +145,5 @@ public class RaceTests
         Assert.Equal(GameSessionModel.GameState.GameOver, session.State);
         Assert.Equal(3, Assert.Single(session.RivalsBeaten).XP);
         Assert.Equal(3, session.SessionResources.Get(ResourceType.Xp));
-    }
-
-    [Fact]
-    public void MenuRaceSpendsAKeyAndBringsItsResourcesHome()
-    {
-        PlayerProfile profile = NewRace(1000000).Player;
-        int keys = profile.Resources.Get(ResourceType.SoftCurrency2);
-        int coins = profile.Resources.Get(ResourceType.SoftCurrency1);
-        App.Instance.StartNewGame();
-        GameRunner runner = null;
-        FramesUntil(() => (runner = UnityEngine.Object.FindObjectOfType<GameRunner>()) && runner.Session != null && runner.Session.State == GameSessionModel.GameState.Playing);
-        Assert.Equal(keys - 1, profile.Resources.Get(ResourceType.SoftCurrency2));
-
-        Engine.Frames(60);
-        runner.Session.SessionResources.Add(ResourceType.SoftCurrency1, 7);
-        runner.Session.PlayerVehicle.Health.TakeDamage(1000, new DamageSource(), true);
-        for (int i = 0; i < 3000 && App.Instance.IsGameActive; i++)
-        {
-            Input.SetMouseButton(0, i % 20 < 10);
-            Engine.Frame();
-        }
-        Input.SetMouseButton(0, false);
-        Assert.False(App.Instance.IsGameActive);
-        Assert.True(profile.Resources.Get(ResourceType.SoftCurrency1) >= coins + 7);
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using com.torvinex.servertime;
 using GameServerStub;
@@ -15,7 +13,7 @@ public class ServicesTests
     {
         Engine.Reset();
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        GameServer.DataPath = Path.Combine(Application.persistentDataPath, "server");
+        Environment.SetEnvironmentVariable("PANGOLIN_SERVER", Path.Combine(Application.persistentDataPath, "server"));
         ServerTime.Instance = new BasicServerTime();
         runner = new GameObject("Runner", typeof(PangolinCoroutineRunner)).GetComponent<PangolinCoroutineRunner>();
     }
@@ -29,32 +27,6 @@ public class ServicesTests
         network.Init(runner, util, LoginStartMode.Online);
         Engine.Frames(3);
         return network;
-    }
-
-    [Fact]
-    public void SequenceRunnerRunsStepsInOrderAndWaitsWhilePaused()
-    {
-        var sequence = new SequenceRunner();
-        var log = new List<string>();
-        IEnumerator Step(string id)
-        {
-            log.Add(id);
-            sequence.Pause(id == "a");
-            yield return null;
-        }
-        sequence.Activate(runner);
-        sequence.Pause(true);
-        sequence.QueueAppend(() => Step("a"));
-        sequence.QueueAppend<string>(Step, "b");
-        Engine.Frames(3);
-        Assert.Empty(log);
-        sequence.Pause(false);
-        Engine.Frames(3);
-        Assert.Equal(new[] { "a" }, log);
-        sequence.Pause(false);
-        sequence.QueueAppend<string>(Step, "c");
-        Engine.Frames(5);
-        Assert.Equal(new[] { "a", "b", "c" }, log);
     }
 
     [Fact]

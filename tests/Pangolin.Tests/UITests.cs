@@ -1,23 +1,11 @@
-using System.IO;
 using com.torvinex.pangolin.config;
 using com.torvinex.unityui;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 using static TestGame;
 
 public class UITests
 {
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Engine.Frame();
-        Input.SetKey(key, false);
-    }
-
-    static void Click(string path) => Engine.Find("RootUI/DialogLayer/" + path).GetComponent<Button>().onClick.Invoke();
-
     [Fact]
     public void EscClosesOnlyTheTopDialogAndNotTheBanNotice()
     {
@@ -46,37 +34,17 @@ public class UITests
         Assert.Null(NameChangeDialog.Validate("Racer", rules));
     }
 
-    static void Boot()
-    {
-        Engine.Reset();
-        SceneManager.Register("Startup", () =>
-        {
-            new GameObject("App", typeof(App));
-            new GameObject("UnityInitializer", typeof(Amazon.UnityInitializer));
-        });
-        SceneManager.Register("Blank", () => { });
-        SceneManager.LoadScene("Startup");
-        FramesUntil(() => App.Instance && App.Instance.RootUI && App.Instance.RootUI.Dialogs.CurrentDialog);
-    }
-
+    // Boot names a new player and closes the news; the next start goes straight to the menu.
     [Fact]
     public void NewPlayerNamesThemselfAndSeesTheNewsOnce()
     {
-        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
-        Boot();
-        FramesUntil(() => Engine.Find("RootUI/DialogLayer/NameChange"));
-        Engine.Find("RootUI/DialogLayer/NameChange/Name").GetComponent<InputField>().text = "Pangolin";
-        Click("NameChange/OK");
-
-        FramesUntil(() => Engine.Find("RootUI/DialogLayer/NewsDialog"));
+        string data = TempDir();
+        Boot(data);
         Assert.Equal("Pangolin", App.Instance.Profile.Name);
-        Engine.Frames(60);
-        Press(KeyCode.Escape);
-        Click("NewsDialog/Links/OK");
-        FramesUntil(() => !Engine.Find("RootUI/DialogLayer/NewsDialog"));
         Engine.Frames(10);
 
-        Boot();
+        TestGame.Start(data);
+        FramesUntil(() => App.Instance && App.Instance.RootUI && App.Instance.RootUI.Dialogs.CurrentDialog);
         Engine.Frames(300);
         Assert.IsType<com.torvinex.pangolin.ui.MainMenu>(App.Instance.RootUI.Dialogs.CurrentDialog);
     }

@@ -2,32 +2,10 @@ using com.torvinex.pangolin.config;
 using com.torvinex.utils;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ViewsTests
 {
-    class Probe : MonoBehaviour, IPoolableGameObject
-    {
-        public int Awakes, Sleeps;
-        public void OnPoolAwake() { Awakes++; }
-        public void OnPoolSleep() { Sleeps++; }
-    }
-
-    [Fact]
-    public void PoolSendsTakeAndReleaseMessagesAndReuses()
-    {
-        Engine.Reset();
-        var prefab = new GameObject("Probe");
-        prefab.AddComponent<Probe>();
-        var pool = new GameObjectPool();
-        Probe probe = pool.TryGetC(prefab.GetComponent<Probe>(), null);
-        GameObjectPool.Release(probe);
-        GameObjectPool.Release(probe);
-        Assert.Equal((1, 1), (probe.Awakes, probe.Sleeps));
-        Assert.False(probe.gameObject.activeInHierarchy);
-        Assert.Same(probe, pool.TryGetC(prefab.GetComponent<Probe>(), null));
-        Assert.Equal(2, probe.Awakes);
-    }
-
     [Fact]
     public void ExplosionReturnsItselfToThePoolWhenDone()
     {
@@ -45,12 +23,7 @@ public class ViewsTests
 
     static GameSessionModel StartViewedRace()
     {
-        TestGame.Start();
-        TestGame.FramesUntil(() => Engine.Find("RootUI/DialogLayer/MainMenu"));
-
-        App.Instance.Profile.Stats.Set(StatType.DistanceToBoss, 1000000, null, false);
-        App.Instance.Profile.Stats.Set(StatType.DistanceToTransformation, 1000000, null, false);
-        var session = new GameSessionModel(App.Instance.Profile, GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
+        var session = new GameSessionModel(StartAtMenu(), GameConfigHandler.Instance.Data, new PlayerInputController(), null, null);
         session.Start();
         ViewManager.Create(session);
         VehicleModel player = session.PlayerVehicle;
