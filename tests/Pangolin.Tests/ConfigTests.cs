@@ -55,12 +55,10 @@ public class ConfigTests
             LootTableDatabase = new[] { new LootTableTemplate { id = "l" } },
             ZoneDatabase = new[] { new ZoneTemplate { id = "z" } },
             NpcVehicleDatabase = new[] { new VehicleTemplate { id = "v" } },
-            ChestDatabase = new[] { new ChestTemplate { id = "c" } },
             ObstacleDatabase = new[] { new ObstacleTemplate { id = "o", activeBuff_id = "b1", onHitBuff_id = "b2", lootTable_id = "l", portalDestination_id = "z" } },
             ObstacleSequenceDatabase = new[] { new ObstacleSequenceTemplate { obstacles = new[] { new ObstacleSequenceItem { template_id = "o", vehicle_id = "v" } } } },
             TutorialPhaseDatabase = new[] { new TutorialPhaseTemplate { id = "p1" }, new TutorialPhaseTemplate { id = "p2" } },
             GlobalConfig = new GlobalConfig { onboardingFlows = new[] { new OnboardingFlowTemplate { tutorialPhases_id = new[] { "p2", "gone", "p1" } } } },
-            MusicConfig = new MusicConfig { AppleMusicSyncReward_id = "c" },
             NewsConfig = new NewsConfig { titleText_id = "t", bodyText_id = "gone" },
         });
         var obstacle = config.ObstacleDatabase[0];
@@ -74,7 +72,6 @@ public class ConfigTests
         Assert.Same(obstacle, item.template);
         Assert.Same(config.NpcVehicleDatabase[0], item.vehicle);
         Assert.Equal(new[] { "p2", "p1" }, Array.ConvertAll(config.GlobalConfig.onboardingFlows[0].tutorialPhases, p => p.id));
-        Assert.Same(config.ChestDatabase[0], config.MusicConfig.AppleMusicSyncReward);
         Assert.Equal("Title", config.NewsConfig.titleText.text);
         Assert.Null(config.NewsConfig.bodyText);
     }

@@ -12,7 +12,6 @@ namespace com.torvinex.pangolin.config
         public NewsConfig NewsConfig;
         public NameConfig NameConfig;
         public NetworkConfig NetworkConfig;
-        public MusicConfig MusicConfig;
         public BalanceConstants BalanceConstants;
         public ShopItemTemplate[] ShopItemDatabase = new ShopItemTemplate[0];
         public ChestTemplate[] ChestDatabase = new ChestTemplate[0];
@@ -159,9 +158,6 @@ namespace com.torvinex.pangolin.config
                 case 8:
                     NetworkConfig = (NetworkConfig)_input.ReadObject(typeof(NetworkConfig));
                     break;
-                case 9:
-                    MusicConfig = (MusicConfig)_input.ReadObject(typeof(MusicConfig));
-                    break;
                 case 10:
                     BalanceConstants = (BalanceConstants)_input.ReadObject(typeof(BalanceConstants));
                     break;
@@ -244,7 +240,6 @@ namespace com.torvinex.pangolin.config
             _output.Write(6, NewsConfig);
             _output.Write(7, NameConfig);
             _output.Write(8, NetworkConfig);
-            _output.Write(9, MusicConfig);
             _output.Write(10, BalanceConstants);
             _output.Write(11, ShopItemDatabase);
             _output.Write(12, ChestDatabase);
