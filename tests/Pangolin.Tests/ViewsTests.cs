@@ -10,7 +10,7 @@ public class ViewsTests
     public void ExplosionReturnsItselfToThePoolWhenDone()
     {
         Engine.Reset();
-        var pool = new GameObjectPool();
+        var pool = new GameObjectPool(new GameObject("Root").transform);
         var prefab = Resources.Load<GameObject>("Effects/Explosion");
         PooledGameObject explosion = pool.TryGet(prefab, null);
         Engine.Frames(10);

@@ -3,17 +3,15 @@ using UnityEngine;
 
 namespace com.torvinex.utils
 {
-    // Released instances sleep inactive under the root (without one, its own, kept across scenes).
+    // Released instances sleep inactive under the root.
     public class GameObjectPool
     {
         private readonly Dictionary<GameObject, Stack<PooledGameObject>> sleeping = new Dictionary<GameObject, Stack<PooledGameObject>>();
-        private readonly bool ownRoot;
-        private Transform root;
+        private readonly Transform root;
 
-        public GameObjectPool(Transform root = null)
+        public GameObjectPool(Transform root)
         {
             this.root = root;
-            ownRoot = root == null;
         }
 
         public PooledGameObject TryGet(GameObject prefab, Transform parent)
@@ -69,13 +67,6 @@ namespace com.torvinex.utils
                 poolable.OnPoolSleep();
             }
 
-            if (root == null && ownRoot)
-            {
-                GameObject holder = new GameObject("Pool");
-                holder.SetActive(false);
-                Object.DontDestroyOnLoad(holder);
-                root = holder.transform;
-            }
             if (root == null)
             {
                 // The given root went with its scene, so nothing is kept.
