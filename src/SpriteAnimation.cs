@@ -66,7 +66,7 @@ public class SpriteAnimation : MonoBehaviour, IPoolableGameObject
 	{
 		TimeActive += Time.deltaTime;
 
-		if (FadeInDuration > 0f && TimeActive < FadeInDuration)
+		if (FadeInDuration > 0f && TimeActive - Time.deltaTime < FadeInDuration)
 		{
 			Color color = Sprite.color;
 			color.a = Mathf.Clamp01(TimeActive / FadeInDuration);
@@ -101,14 +101,14 @@ public class SpriteAnimation : MonoBehaviour, IPoolableGameObject
 				}
 				else if (DestroyOnComplete)
 				{
-					// After release the loop keeps running this frame, so Timer may still step
-					// further frames.
 					GameObjectPool.Release(this);
+					return;
 				}
 				else
 				{
 					// Disable the component
 					enabled = false;
+					return;
 				}
 			}
 		}

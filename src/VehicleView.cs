@@ -256,6 +256,11 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
             // first so that Tick does not overwrite the rotation.
             transform.DORotate(new Vector3(0, 0, -50), 1.15f).SetDelay(0.4f).SetEase(Ease.InOutQuad);
         }
+        else if (Model.IsPlayer && state == GameSessionModel.GameState.Playing)
+        {
+            // The next stage: Tick turns the vehicle back with its lateral tilt.
+            ShowLateralMovement = true;
+        }
     }
 
     private void OnActiveChanged(bool active)
@@ -334,7 +339,7 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
     private void OnDeath(DamageSource damageSource)
     {
         // For example, 1000 points with a modifier of 1.5 gives 1500.
-        long score = (long)((double)Model.Template.pointsValue * (double)Model.GameSession.ActiveVehicle.Buffs.ScoreModifier);
+        long score = Model.GameSession.ActiveVehicle == null ? 0 : (long)((double)Model.Template.pointsValue * (double)Model.GameSession.ActiveVehicle.Buffs.ScoreModifier);
 
         if (ScoreText != null && score > 0)
         {
@@ -520,8 +525,8 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
     }
 
     /// <summary>
-    /// Weapons, listeners and the health bar are released here; the score tracker is kept for reuse
-    /// and only released in OnDestroy.
+    /// Weapons, shield, buff effects, listeners and the health bar are released here; the score
+    /// tracker is kept for reuse and only released in OnDestroy.
     /// </summary>
     public void OnPoolSleep()
     {
@@ -533,6 +538,18 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
         Weapons.Clear();
 
         ReleaseHealthTracker();
+
+        if (ShieldInstance != null)
+        {
+            ShieldInstance.Release();
+            ShieldInstance = null;
+        }
+
+        foreach (PooledGameObject effect in BuffEffectsCache.Values)
+        {
+            effect.Release();
+        }
+        BuffEffectsCache.Clear();
 
         if (!string.IsNullOrEmpty(Model.Template.SFXLoop))
         {

@@ -47,5 +47,15 @@ public class UITests
         FramesUntil(() => App.Instance && App.Instance.RootUI && App.Instance.RootUI.Dialogs.CurrentDialog);
         Engine.Frames(300);
         Assert.IsType<com.torvinex.pangolin.ui.MainMenu>(App.Instance.RootUI.Dialogs.CurrentDialog);
+
+        // Forgotten news shows at the next start, and a shop link waits until it is closed.
+        com.torvinex.pangolin.ui.NewsDialog.ResetLastSeen();
+        TestGame.Start(data);
+        FramesUntil(() => Find("NewsDialog"));
+        AttributionStub.AttributionSdk.Deliver("https://go.example/c?af_dp=open%2Fshop");
+        Engine.Frames(60);
+        Assert.False(Find("ShopMenu"));
+        Click("NewsDialog/Links/OK");
+        FramesUntil(() => Find("ShopMenu"));
     }
 }

@@ -73,4 +73,28 @@ public class ViewsTests
         Engine.Frames(2);
         Assert.DoesNotContain("Drone [Drone]", Engine.Screen());
     }
+
+    // The boss's defeat turns the player's vehicle aside; the next stage turns it back.
+    [Fact]
+    public void PlayerTurnsAsideWhenAStageEndsAndBackForTheNext()
+    {
+        GameSessionModel session = StartViewedRace();
+        Transform player = Engine.Find("ViewManager/Player").transform;
+        session.SpawnBoss(session.Config.GetNpcVehicleDatabaseById("boss_tank"));
+        session.Boss.Health.TakeDamage(100000, new DamageSource(), true);
+        for (int i = 0; i < 100; i++)
+        {
+            session.Tick(1f / 60f);
+            Engine.Frame();
+        }
+        Assert.Equal(GameSessionModel.GameState.StageComplete, session.State);
+        Assert.Equal(Quaternion.Euler(0, 0, -50), player.rotation);
+        for (int i = 0; i < 30; i++)
+        {
+            session.Tick(1f / 60f);
+            Engine.Frame();
+        }
+        Assert.Equal(GameSessionModel.GameState.Playing, session.State);
+        Assert.NotEqual(Quaternion.Euler(0, 0, -50), player.rotation);
+    }
 }

@@ -53,9 +53,9 @@ namespace com.torvinex.pangolin.ui
             NewsDialog newsDialog = App.Instance.RootUI.Dialogs.AddDialogPrefab(newsDialogPrefab);
             newsDialog.Setup(newsConfig);
 
-            // Waits until the dialog is destroyed or is no longer closed-and-idle before the
-            // sequence runner moves on.
-            while (newsDialog && (newsDialog.IsClosed && !newsDialog.IsTransitioning))
+            // Holds the sequence runner until the dialog is destroyed, or closed with its
+            // transition done.
+            while (newsDialog && !(newsDialog.IsClosed && !newsDialog.IsTransitioning))
             {
                 yield return null;
             }
@@ -95,7 +95,10 @@ namespace com.torvinex.pangolin.ui
             if (externalLinkButton && !string.IsNullOrEmpty(newsConfig.externalLinkButtonText_id))
             {
                 externalLinkButton.TextId = newsConfig.externalLinkButtonText_id;
+            }
 
+            if (!string.IsNullOrEmpty(newsConfig.externalLink_id))
+            {
                 // The link text is translated with the player's clide substituted, so each player
                 // gets their own URL.
                 externalUrl = Lang.Tran(newsConfig.externalLink_id, "clide",
