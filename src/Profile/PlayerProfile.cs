@@ -28,7 +28,9 @@ public class PlayerProfile
     public string SelectedVehicleId;
     public Dictionary<string, int> Upgrades = new Dictionary<string, int>();
     public int LeagueTier;
-    public HashSet<string> CompletedOnboardingFlows = new HashSet<string>(), SavedTutorialPhases = new HashSet<string>(), DeeplinkRefs = new HashSet<string>();
+    public HashSet<string> CompletedOnboardingFlows = new HashSet<string>();
+    public HashSet<string> SavedTutorialPhases = new HashSet<string>();
+    public HashSet<string> DeeplinkRefs = new HashSet<string>();
 
     public PlayerStats Stats = new PlayerStats();
     public PlayerResources Resources = new PlayerResources();

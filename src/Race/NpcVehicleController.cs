@@ -46,11 +46,13 @@ public class NpcVehicleController : BaseVehicleController
             runner.Position += Mathf.Clamp(GameSession.ActiveVehicle.Runner.Position - runner.Position, -step, step);
         }
 
-        if (GameSession.State == GameSessionModel.GameState.Playing && runner.Distance <= (sequence != null ? sequence.activationDistance : WorldBuilderStrategy.SpawnDistance))
+        float activation = sequence != null ? sequence.activationDistance : WorldBuilderStrategy.SpawnDistance;
+        if (GameSession.State == GameSessionModel.GameState.Playing && runner.Distance <= activation && Model.Template.weaponSystem != null)
         {
-            for (int i = 0; Model.Template.weaponSystem != null && i < Model.Template.weaponSystem.weaponHardpoints.Length; i++)
+            WeaponHardpointItem[] hardpoints = Model.Template.weaponSystem.weaponHardpoints;
+            for (int i = 0; i < hardpoints.Length; i++)
             {
-                Model.Weapons.TryShoot(GameSession, Model.Template.weaponSystem.weaponHardpoints[i], Model.Weapons.GetWeapon(i, 0), Model.Buffs, runner.Distance, runner.Position);
+                Model.Weapons.TryShoot(GameSession, hardpoints[i], Model.Weapons.GetWeapon(i, 0), Model.Buffs, runner.Distance, runner.Position);
             }
         }
     }

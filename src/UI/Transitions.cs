@@ -65,7 +65,7 @@ public class Transitions
 
     public SAUITransitionLock ShowPrefab(SAUITransition prefab, bool closeDialogs)
     {
-        SAUITransitionLock transitionLock = Object.Instantiate(prefab, layer).Play(closeDialogs ? dialogs.CloseAll : (System.Action)delegate { });
+        SAUITransitionLock transitionLock = Object.Instantiate(prefab, layer).Play(closeDialogs ? dialogs.CloseAll : null);
         locks.Add(transitionLock);
         return transitionLock;
     }

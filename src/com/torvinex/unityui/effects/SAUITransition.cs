@@ -23,7 +23,7 @@ namespace com.torvinex.unityui.effects
                 yield return null;
             }
             transitionLock.State = Transitions.RootTransitionState.FadedIn;
-            onCovered();
+            onCovered?.Invoke();
             while (!transitionLock.Released)
             {
                 yield return null;
