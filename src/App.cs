@@ -106,16 +106,16 @@ public class App : MonoBehaviour
             // Save the aspect ratio
             int width = Screen.width;
             int height = Screen.height;
-            float aspectRatio = (float) width / (float) height;
+            float aspectRatio = (float) width / height;
             
             // Set res to 1920px height and adjust the width
             int newHeight = MaxResolutionHeight;
             // Example: a 1440x2960 screen gives aspect 0.4865, so the new size is 934x1920 and
             // dpiScale is 934/1440 = 0.649.
-            int newWidth = Mathf.RoundToInt(1920 * aspectRatio);
+            int newWidth = Mathf.RoundToInt(MaxResolutionHeight * aspectRatio);
             
             // Get the new scale for DPI scaling
-            float dpiScale = (float) newWidth / (float) width;
+            float dpiScale = (float) newWidth / width;
             
             // Change the res
             Screen.SetResolution(newWidth, newHeight, true);
@@ -268,13 +268,13 @@ public class App : MonoBehaviour
             }, new PangolinObjectSchemaMapper());
         }
 
-        Amazon.UnityInitializer uniIiInitializer = FindObjectOfType<Amazon.UnityInitializer>();
+        Amazon.UnityInitializer unityInitializer = FindObjectOfType<Amazon.UnityInitializer>();
         // Waits, one frame at a time and with no timeout, until an AWS UnityInitializer exists in
         // the scene before AWS settings are changed and networking starts.
-        while (uniIiInitializer == null)
+        while (unityInitializer == null)
         {
             yield return null;
-            uniIiInitializer = FindObjectOfType<Amazon.UnityInitializer>();
+            unityInitializer = FindObjectOfType<Amazon.UnityInitializer>();
         }
         Amazon.AWSConfigs.HttpClient = Amazon.AWSConfigs.HttpClientOption.UnityWebRequest;
 
@@ -347,7 +347,7 @@ public class App : MonoBehaviour
         else
         {
             Radio prefab = Resources.Load<Radio>("Radio");
-            RadioManager = Instantiate(prefab) as Radio;
+            RadioManager = Instantiate(prefab);
             RadioManager.transform.SetParent(transform, false);
         }
         
@@ -396,8 +396,8 @@ public class App : MonoBehaviour
         // further down.
         if(this.Network.AccountRecoveryInProgress)
         {
-            var oldLoadingScreenGO = Resources.Load<GameObject>("Transitions/WipeTransition_accountrecover");
-            this.RootUI.Transitions.RegisterTransitionType(oldLoadingScreenGO.GetComponent<SAUITransition>(), recoveryTransition);
+            var recoveryLoadingScreenGO = Resources.Load<GameObject>("Transitions/WipeTransition_accountrecover");
+            this.RootUI.Transitions.RegisterTransitionType(recoveryLoadingScreenGO.GetComponent<SAUITransition>(), recoveryTransition);
         }
 
         SAUITransitionLock transition = null;
@@ -1134,7 +1134,7 @@ public class App : MonoBehaviour
     private void CheckMenuVideoPrompts()
     {
         Profile.Videos.CheckAllEventDurations();
-        var result = Profile.Videos.TriggerVideoEvent(VideoEventType.OnMainMenu);
+        Profile.Videos.TriggerVideoEvent(VideoEventType.OnMainMenu);
     }
 
     IEnumerator VerifyPlayerProfile()
@@ -1319,14 +1319,14 @@ public class App : MonoBehaviour
         // Distances are rolled as floats and truncated to whole numbers; the condition only lets
         // them be reset when the current value is zero or below.
         this.Profile.Stats.Set(StatType.DistanceToBoss, (long)UnityEngine.Random.Range(
-            (float)GameConfigHandler.Instance.BalanceConstants.BossMinSpawnInterval,
-            (float)GameConfigHandler.Instance.BalanceConstants.BossMaxSpawnInterval),
+            GameConfigHandler.Instance.BalanceConstants.BossMinSpawnInterval,
+            GameConfigHandler.Instance.BalanceConstants.BossMaxSpawnInterval),
             (long current) => current <= 0,
             triggerEvents: false);
 
         this.Profile.Stats.Set(StatType.DistanceToTransformation, (long)UnityEngine.Random.Range(
-            (float)GameConfigHandler.Instance.BalanceConstants.TransformationMinSpawnInterval,
-            (float)GameConfigHandler.Instance.BalanceConstants.TransformationMaxSpawnInterval),
+            GameConfigHandler.Instance.BalanceConstants.TransformationMinSpawnInterval,
+            GameConfigHandler.Instance.BalanceConstants.TransformationMaxSpawnInterval),
             (long current) => current <= 0,
             triggerEvents: false);
     }
