@@ -9,7 +9,7 @@ using UnityEngine;
 public class PlayerVehicleController : BaseVehicleController
 {
 	private float handlingVelocity;
-	private float handlingDistance;
+	private float distanceVelocity;
 	private float positionVelocity;
 	private int lastDroneCount = -1;
 
@@ -223,7 +223,7 @@ public class PlayerVehicleController : BaseVehicleController
 				default:
 					break;
 			}
-			this.Model.Runner.Distance = Mathf.SmoothDamp(this.Model.Runner.Distance, this.PlayerInput.Runner.Distance, ref this.handlingDistance, 0.25f);
+			this.Model.Runner.Distance = Mathf.SmoothDamp(this.Model.Runner.Distance, this.PlayerInput.Runner.Distance, ref this.distanceVelocity, 0.25f);
 		}
 		else if (this.Model.Template.handlingDirection == com.torvinex.pangolin.config.HandlingDirection.Vertical)
 		{
@@ -232,7 +232,7 @@ public class PlayerVehicleController : BaseVehicleController
 			// multiplier of 2, (0.25 * 2) + 0.5 gives 1.0. That is then mapped onto a 1600-unit
 			// span and offset by half of worldSize.
 			float multiplierCentered = (normalisedPosition.x - 0.5f) * this.Model.Template.handlingMultiplier + 0.5f;
-			float normalisedCentered = multiplierCentered * 1600f - this.Model.Template.worldSize * 0.5f;
+			float targetDistance = multiplierCentered * 1600f - this.Model.Template.worldSize * 0.5f;
 
 			switch (this.Model.Template.handlingType)
 			{
@@ -242,9 +242,9 @@ public class PlayerVehicleController : BaseVehicleController
 					this.Model.Runner.Position= 0;
 					break;
 				case com.torvinex.pangolin.config.HandlingType.Input:
-					 this.Model.Runner.Distance = this.Model.Template.handlingDelay == 0f ? normalisedCentered : Mathf.SmoothDamp(this.Model.Runner.Distance, normalisedCentered, ref this.positionVelocity, this.Model.Template.handlingDelay);
+					 this.Model.Runner.Distance = this.Model.Template.handlingDelay == 0f ? targetDistance : Mathf.SmoothDamp(this.Model.Runner.Distance, targetDistance, ref this.positionVelocity, this.Model.Template.handlingDelay);
 					this.Model.Runner.LateralSpeed = this.PlayerInput.Runner.LateralSpeed;
-					this.Model.Runner.Position = (float) this.Model.Template.playerDriveDistance;
+					this.Model.Runner.Position = this.Model.Template.playerDriveDistance;
 					break;
 				default:
 					break;

@@ -79,9 +79,9 @@ public class ProjectileController : IPoolableModel, IController, ICollidable, II
 			}
 			case com.torvinex.pangolin.config.TargetType.Input:
 			{
-				// Pushes forward by team: team 0 goes up and others go down. The lateral offset
+				// Pushes forward by team: Friendly goes up and others go down. The lateral offset
 				// toward the input position replaces x, and the vector is normalised after.
-				Vector3 desiredDirection = this.Model.Definition.speed * 0.5f * ((int)this.Model.Team == 0 ? Vector3.up : -Vector3.up);
+				Vector3 desiredDirection = this.Model.Definition.speed * 0.5f * (this.Model.Team == Teams.Friendly ? Vector3.up : -Vector3.up);
 				desiredDirection.x = this.PlayerInput.Runner.Position - this.Model.Runner.Position;
 
 				this.Model.Direction = Vector3.SmoothDamp(this.Model.Direction, desiredDirection.normalized, ref this.directionVelocity, 0.15f);
@@ -114,11 +114,11 @@ public class ProjectileController : IPoolableModel, IController, ICollidable, II
 			}
 			case com.torvinex.pangolin.config.TargetType.Random:
 			{
-				Vector3 desiredDirection = this.Model.Definition.speed * 0.5f * ((int)this.Model.Team == 0 ? Vector3.up : -Vector3.up);
+				Vector3 desiredDirection = this.Model.Definition.speed * 0.5f * (this.Model.Team == Teams.Friendly ? Vector3.up : -Vector3.up);
 
-				// RandomNumber is scaled by half of 935 to give the lateral aim point.
-				var desiredImplicitPosition = this.Model.RandomNumber * 935f * 0.5f;
-				desiredDirection.x = desiredImplicitPosition - this.Model.Runner.Position;
+				// RandomNumber is scaled by half the road width to give the lateral aim point.
+				var aimPosition = this.Model.RandomNumber * PlayerInputController.RoadWidth * 0.5f;
+				desiredDirection.x = aimPosition - this.Model.Runner.Position;
 
 				this.Model.Direction = Vector3.SmoothDamp(this.Model.Direction, desiredDirection.normalized, ref this.directionVelocity, 0.15f);
 				this.Model.Angle = Mathf.Rad2Deg * Mathf.Atan2(-this.Model.Direction.x, this.Model.Direction.y);

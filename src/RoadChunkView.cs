@@ -31,7 +31,7 @@ public class RoadChunkView : MonoBehaviour, ITickable, IPoolableGameObject
         }
 
         PooledGameObject instance = pool.TryGet(prefab, null);
-        RoadChunkView view = ((Component)instance).gameObject.GetComponent<RoadChunkView>();
+        RoadChunkView view = instance.gameObject.GetComponent<RoadChunkView>();
         view.Init(model, pool);
         view.transform.SetParent(parent.transform, false);
 

@@ -40,10 +40,10 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 
     private List<WeaponView>                    Weapons                             = new List< WeaponView >();
 
-    private float                               TargetLateralAngle                  = 0;
-    private float                               LateralAngleBlend                   = 0;
+    private float                               LateralAngle                        = 0;
+    private float                               LateralAngleVelocity                = 0;
 
-    private Vector2                             ColliderScale;
+    private Vector2                             BaseColliderSize;
     private float                               ScoreFontSize;
 
     public List<GameObject>                     DestructionLevels                   = new List<GameObject>();
@@ -110,7 +110,7 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 
         instance.transform.SetParent(parent.transform, false);
 
-        VehicleView view            = ((Component)instance).gameObject.GetComponent<VehicleView>();
+        VehicleView view            = instance.gameObject.GetComponent<VehicleView>();
         view.Init(model, pool);
 
         if(isEventOverride)
@@ -122,7 +122,7 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
 
         // Reads the unscaled collider size from the prefab, so buff scaling in Tick never
         // compounds on a reused instance.
-        view.ColliderScale          = prefab.DamageCollider.size;
+        view.BaseColliderSize       = prefab.DamageCollider.size;
 
         if(view.WeaponMountSprite != null)
         {
@@ -238,7 +238,7 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
             App.Instance.Sound.Play(Model.Template.SFXLoop);
         }
 
-        if(!(LeagueDecal == null))
+        if(LeagueDecal != null)
         {
             LeagueRoomTemplate league = GameConfigHandler.Instance.GetLeagueRoom(App.Instance.Profile.LeagueTier);
             LeagueDecal.sprite = ResourceCache.Load<Sprite>(league.GangIcon);
@@ -339,7 +339,7 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
     private void OnDeath(DamageSource damageSource)
     {
         // For example, 1000 points with a modifier of 1.5 gives 1500.
-        long score = Model.GameSession.ActiveVehicle == null ? 0 : (long)((double)Model.Template.pointsValue * (double)Model.GameSession.ActiveVehicle.Buffs.ScoreModifier);
+        long score = Model.GameSession.ActiveVehicle == null ? 0 : (long)(Model.Template.pointsValue * (double)Model.GameSession.ActiveVehicle.Buffs.ScoreModifier);
 
         if (ScoreText != null && score > 0)
         {
@@ -445,9 +445,7 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
             return;
         }
 
-        PooledGameObject instance = BuffEffectsCache[buff];
-
-        instance.Release();
+        BuffEffectsCache[buff].Release();
         BuffEffectsCache.Remove(buff);
     }
 
@@ -465,14 +463,14 @@ public class VehicleView : MonoBehaviour, ITickable, IPoolableGameObject
         {
             // Lateral speed is divided by 15 and clamped to ±1, giving a tilt of up to ±5 degrees;
             // SmoothDamp eases toward it over about 0.05 s.
-            TargetLateralAngle = Mathf.SmoothDamp(TargetLateralAngle, Mathf.Clamp(Model.Runner.LateralSpeed / 15, -1, 1) * 5, ref LateralAngleBlend, 0.05f);
-            transform.rotation = Quaternion.Euler(0, 0, TargetLateralAngle);
+            LateralAngle = Mathf.SmoothDamp(LateralAngle, Mathf.Clamp(Model.Runner.LateralSpeed / 15, -1, 1) * 5, ref LateralAngleVelocity, 0.05f);
+            transform.rotation = Quaternion.Euler(0, 0, LateralAngle);
         }
 
         if (DamageCollider != null && Model.Buffs != null)
         {
             // Always computed from the stored base size times the buff modifier.
-            DamageCollider.size = ColliderScale * Model.Buffs.CollisionScaleModifier;
+            DamageCollider.size = BaseColliderSize * Model.Buffs.CollisionScaleModifier;
         }
 
         if(Weapons != null)
