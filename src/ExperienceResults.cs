@@ -63,7 +63,7 @@ public class ExperienceResults : BaseResults {
 		// Progress within the current level. For example, XpRequired values of 100 and 300 with
 		// 150 XP give 50/200 = 0.25. At the top level NextXP is int.MaxValue, so the bar stays
 		// near empty.
-		get { return (float)(CurrentXP - CurrentLevelTemplate.XpRequired) / (float)(NextXP - CurrentLevelTemplate.XpRequired); }
+		get { return (float)(CurrentXP - CurrentLevelTemplate.XpRequired) / (NextXP - CurrentLevelTemplate.XpRequired); }
 	}
 
 	public override void Activate(bool playOut = true)
@@ -171,9 +171,9 @@ public class ExperienceResults : BaseResults {
 	{
 		IsSkipped = false;
 
-		Tween tallySoft = TallySoftCurrency1();
+		TallySoftCurrency1();
 
-        Tween tallyPremium = TallyPremiumCurrency1();
+        TallyPremiumCurrency1();
 
 		// Waits 0.6s, or less if the player taps.
 		yield return StartCoroutine(PredicateWait(0.6f, () => !IsSkipped));
@@ -341,7 +341,7 @@ public class ExperienceResults : BaseResults {
 					CurrentXP += amount;
 					amount = 0;
 
-					Tween tw = Tally(XPAmount, prevAmount - CurrentLevelTemplate.XpRequired,
+					Tally(XPAmount, prevAmount - CurrentLevelTemplate.XpRequired,
 						CurrentXP - CurrentLevelTemplate.XpRequired,
 						"{0:0}/" + (NextXP - CurrentLevelTemplate.XpRequired));
 

@@ -168,7 +168,7 @@ public class OptionsDialog : BaseDialog
                 {"ServerClide", Profile.ServerClide},
                 {"LocalClide", Profile.LocalClide},
                 {"DeviceModel", SystemInfo.deviceModel},
-                {"AppVersion", "1.35.1.5168"},
+                {"AppVersion", AppConfig.Version},
                 {"Language", DeviceSettings.Language},
                 {"LeagueTier", Profile.LeagueTier.ToString()}
             }, "Hi!\nWhile playing the game, I found the following bug:\n\n\n\nSincerely,\n[Name].\n\nPlease do not write below this line\n________________________________________________________________________\nClide: [ServerClide] [LocalClide]\nDevice: [DeviceModel]\nVersion: [AppVersion]\nLanguage: [Language]\nLeague: [LeagueTier]\n");
@@ -231,10 +231,10 @@ public class OptionsDialog : BaseDialog
         App.Instance.Network.OnRecoverLogin -= OnRecoverLogin;
     }
 
-    void OnRecoverLogin(string recoveredCinta)
+    void OnRecoverLogin(string recoveredClide)
     {
         // An empty recovered id means recovery failed.
-        if (String.IsNullOrEmpty(recoveredCinta))
+        if (String.IsNullOrEmpty(recoveredClide))
         {
             RecoveryCodeOutput.color = Color.red;
             RecoveryCodeOutput.text = Lang.Tran("help-recoverycodeserror", "Recovery failed.");
