@@ -16,9 +16,9 @@ namespace Logic.Requirements
         public bool IsValid(PlayerProfile profile, com.torvinex.pangolin.config.ShopItemTemplate shopItem)
         {
             long now = ServerTime.Instance.GetCurrentTimeLongMs();
-            bool valid1 = now > _requirement.StartDateMsecs;
-            bool valid2 = now < _requirement.EndDateMsecs;
-            return valid1 && valid2;
+            bool started = now > _requirement.StartDateMsecs;
+            bool notEnded = now < _requirement.EndDateMsecs;
+            return started && notEnded;
         }
     }
 }

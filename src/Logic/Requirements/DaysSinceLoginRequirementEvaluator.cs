@@ -20,9 +20,9 @@ namespace Logic.Requirements
         {
             DateTime currentTime = System.DateTime.Now;
             DateTime previousLoginTime = profile.Stats.PreviousLoginTime;
-            TimeSpan requirementVector = currentTime - previousLoginTime;
+            TimeSpan elapsed = currentTime - previousLoginTime;
 
-            float durationDays = (float)requirementVector.TotalDays;
+            float durationDays = (float)elapsed.TotalDays;
             if (durationDays < this._requirement.MinDays)
             {
                 return false;

@@ -24,9 +24,9 @@ namespace Logic.Requirements
             }
             DateTime currentTime = ServerTime.Instance.GetCurrentTime();
             DateTime lastPurchaseDay = profile.Stats.LastPurchaseDay;
-            TimeSpan requirementVector = currentTime - lastPurchaseDay;
+            TimeSpan elapsed = currentTime - lastPurchaseDay;
 
-            float durationDays = (float)requirementVector.TotalDays;
+            float durationDays = (float)elapsed.TotalDays;
             if (durationDays < this._requirement.MinDays)
             {
                 return false;

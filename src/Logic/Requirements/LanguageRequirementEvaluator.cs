@@ -11,9 +11,7 @@ namespace Logic.Requirements
 
         public bool IsValid(PlayerProfile profile, com.torvinex.pangolin.config.ShopItemTemplate shopItem)
         {
-            // The two enums are compared by their integer values, so they must share the same
-            // numbering.
-            return (int)Lang.CurrentLanguage == (int)this._requirement.Language;
+            return Lang.CurrentLanguage == this._requirement.Language;
         }
     }
 }

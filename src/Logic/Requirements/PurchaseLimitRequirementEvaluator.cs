@@ -36,9 +36,9 @@ namespace Logic.Requirements
                     }
             }
 
-            PurchaseRecord attempt = profile.Stats.GetPurchaseRecord(id, _requirement.ItemType);
+            PurchaseRecord record = profile.Stats.GetPurchaseRecord(id, _requirement.ItemType);
             // An item with no purchase record has never been bought, so it passes.
-            return attempt == null || attempt.PurchaseCount < _requirement.MaxPurchases;
+            return record == null || record.PurchaseCount < _requirement.MaxPurchases;
         }
     }
 }

@@ -11,8 +11,7 @@ namespace Logic.Requirements
 
         public bool IsValid(PlayerProfile profile, com.torvinex.pangolin.config.ShopItemTemplate shopItem)
         {
-            // Region enums are compared as integers, so both must use matching values.
-            return (int)PreciseLocale.GetRegion() == (int)this._requirement.Region;
+            return PreciseLocale.GetRegion() == this._requirement.Region;
         }
     }
 }
