@@ -40,7 +40,6 @@ namespace com.torvinex.pangolin.config
 
     public enum PurchaseRecordType { ShopItemId, IAPChestId }
 
-    // Numbering shared with PreciseLocale.GetRegion and Lang.CurrentLanguage.
     public enum RegionType { Other, US, GB, DE, FR, ES, JP }
 
     public enum LanguageType { English, French, German, Spanish, Italian, Portuguese, Japanese }
